@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace VirgoUI
+{
+    public partial class App : Application
+    {
+    }
+}

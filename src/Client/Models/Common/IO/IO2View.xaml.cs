@@ -1,0 +1,94 @@
+using OpenSEMI.ClientBase;
+using OpenSEMI.ClientBase.IO;
+using System.Collections.ObjectModel;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace VirgoUI.Client.Models.Common.IO
+{
+    /// <summary>
+    /// IO2View.xaml 的交互逻辑
+    /// </summary>
+    public partial class IO2View : UserControl
+    {
+        public IO2View()
+        {
+            this.InitializeComponent();
+        }
+    }
+
+    public class IO2ViewModel : BaseModel
+    {
+        public ObservableCollection<IOItem<short>> AIs { get; private set; }
+
+        public ObservableCollection<AOItem> AOs { get; private set; }
+
+        public ObservableCollection<IOItem<bool>> DIs { get; private set; }
+
+        public ObservableCollection<IOItem<bool>> DOs { get; private set; }
+
+        protected override void OnInitialize()
+        {
+            base.OnInitialize();
+            this.AIs = IO2Provider.Instance.InitIOData<short>("PLC1.AIList");
+            this.AOs = IO2Provider.Instance.InitIOData("PLC1.AOList");
+            this.DIs = IO2Provider.Instance.InitIOData<bool>("PLC1.DIList");
+            this.DOs = IO2Provider.Instance.InitIOData<bool>("PLC1.DOList");
+        }
+
+        protected override void OnActivate()
+        {
+            base.OnActivate();
+            BaseApp.Instance.UIHandler.Register("IO2View", this.GetIOs);
+        }
+
+        protected override void OnDeactivate(bool close)
+        {
+            base.OnDeactivate(close);
+            BaseApp.Instance.UIHandler.UnRegister("IO2View");
+        }
+
+        public void SetDO(IOItem<bool> _do)
+        {
+            IO2Provider.Instance.SetDO(_do.Name, !_do.Value);
+        }
+
+        public void SetAO(AOItem _ao)
+        {
+            IO2Provider.Instance.SetAO(_ao.Name, _ao.Value);
+        }
+
+        public void GetIOs()
+        {
+            var aiValues = IO2Provider.Instance.GetIOData<short>("PLC1.AIList");
+            var aoValues = IO2Provider.Instance.GetIOData<short>("PLC1.AOList");
+            var diValues = IO2Provider.Instance.GetIOData<bool>("PLC1.DIList");
+            var doValues = IO2Provider.Instance.GetIOData<bool>("PLC1.DOList");
+
+            //=== update data
+            foreach (var a in this.AIs)
+            {
+                if (aiValues.ContainsKey(a.Name))
+                    a.Value = aiValues[a.Name];
+            }
+
+            foreach (var a in this.AOs)
+            {
+                if (aoValues.ContainsKey(a.Name))
+                    a.Value = aoValues[a.Name];
+            }
+
+            foreach (var a in this.DIs)
+            {
+                if (diValues.ContainsKey(a.Name))
+                    a.Value = diValues[a.Name];
+            }
+
+            foreach (var a in this.DOs)
+            {
+                if (doValues.ContainsKey(a.Name))
+                    a.Value = doValues[a.Name];
+            }
+        }
+    }
+}

@@ -1,0 +1,96 @@
+using OpenSEMI.ClientBase;
+using OpenSEMI.ClientBase.IO;
+using OpenSEMI.ClientBase.ServiceProvider;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using Aitex.Core.Util;
+using MECF.Framework.Common.DataCenter;
+using MECF.Framework.Common.IOCore;
+
+namespace VirgoUI.Client.Models.Common.IO
+{
+    public class IO3Provider : IProvider
+    {
+        private static IO3Provider _Instance;
+        public static IO3Provider Instance
+        {
+            get
+            {
+                if (_Instance == null)
+                {
+                    _Instance = new IO3Provider();
+                    _Instance.Create();
+                }
+                return _Instance;
+            }
+        }
+
+        private const string Provider = "System.io3";
+
+        public void Create()
+        {
+        }
+
+        public Dictionary<string, T> GetIOData<T>(string type)
+        {
+            Dictionary<string, T> dict = new Dictionary<string, T>();
+
+            if (type == "PLC1.AIList")
+            {
+                object value = Singleton<QueryDataClient>.Instance.Service.GetData("System.io3.AIList");
+                if (value != null)
+                {
+                    List<NotifiableIoItem> ios = (List<NotifiableIoItem>)value;
+                    for (int i = 0; i < ios.Count; i++)
+                    {
+                        if (ios[i].Provider != Provider) continue;
+                        dict[ios[i].Name] = (T)(object)ios[i].ShortValue;
+                    }
+                }
+            }
+            return dict;
+        }
+
+        public ObservableCollection<IOItem<T>> InitIOData<T>(string type)
+        {
+            ObservableCollection<IOItem<T>> dict = new ObservableCollection<IOItem<T>>();
+
+            if (type == "PLC1.AIList")
+            {
+                object value = Singleton<QueryDataClient>.Instance.Service.GetData("System.io3.AIList");
+                if (value != null)
+                {
+                    List<NotifiableIoItem> ios = (List<NotifiableIoItem>)value;
+                    for (int i = 0; i < ios.Count; i++)
+                    {
+                        if (ios[i].Provider != Provider) continue;
+                        dict.Add(new IOItem<T>()
+                        {
+                            Index = ios[i].Index,
+                            Name = ios[i].Name,
+                            Value = (T)(object)ios[i].ShortValue,
+                            Address = ios[i].Address
+                        });
+                    }
+                }
+            }
+            return dict;
+        }
+
+        public ObservableCollection<AOItem> InitIOData(string type)
+        {
+            ObservableCollection<AOItem> dict = new ObservableCollection<AOItem>();
+            return dict;
+        }
+
+        public void SetAO(string name, float value)
+        {
+        }
+
+        public void SetDO(string name, bool value)
+        {
+        }
+    }
+}

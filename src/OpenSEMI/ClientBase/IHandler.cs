@@ -1,0 +1,7 @@
+namespace OpenSEMI.ClientBase
+{
+    public interface IHandler
+    {
+        void Handle();
+    }
+}
