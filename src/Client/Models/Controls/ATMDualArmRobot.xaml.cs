@@ -13,6 +13,7 @@ using Torrozo.Core.UI.MVVM;
 using MECF.Framework.Common.CommonData;
 using MECF.Framework.Common.Equipment;
 using OpenSEMI.ClientBase;
+using Bolt.Toolkit.Wpf.Data;
 using VirgoUI.Controls.Common;
 
 namespace VirgoUI.Client.Models.Controls
@@ -33,21 +34,6 @@ namespace VirgoUI.Client.Models.Controls
         public int[] Arm71Extend;
         public int[] Arm8Extend;
         public int[] Arm81Extend;
-    }
-
-    public class RobotPosition
-    {
-        public int X;
-        public int Z;
-        public int Root;
-        public int Arm;
-        public int Hand;
-    }
-
-    public class StationPosition
-    {
-        public RobotPosition StartPosition;
-        public RobotPosition EndPosition;
     }
 
     public class RobotConstant

@@ -16,6 +16,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
+using Bolt.Toolkit.Wpf.Data;
 using VirgoUI.Controls.Common;
 
 namespace VirgoUI.Client.Models.Controls

@@ -2,12 +2,9 @@ using Torrozo.Core.Common;
 using Torrozo.Core.Util;
 using MECF.Framework.Common.CommonData;
 using MECF.Framework.Common.RecipeCenter;
-using MECF.Framework.UI.Core.Themes;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using VirgoUI.JSONData;
-using RecipeEditorDataChangedEventArgs = RecipeEditorLib.RecipeEditorDataChangedEventArgs;
 using System.Windows;
 
 namespace VirgoUI.Client.Models.PMs

@@ -6,7 +6,7 @@
  */
 using System;
 using System.Collections.Generic;
-using Aitex.Core.Util;
+using Torrozo.Core.Util;
 using MECF.Framework.Common.Equipment;
 using MECF.Framework.Common.RecipeCenter;
 

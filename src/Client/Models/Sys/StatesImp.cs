@@ -4,7 +4,7 @@
  * fixed set of module status and robot blade and arm keys that a caller can pass to GetStates. On
  * any exception the error is logged and null is returned, not an empty list.
  */
-using Aitex.Core.RT.Log;
+using Torrozo.Core.RT.Log;
 using MECF.Framework.Common.DataCenter;
 using OpenSEMI.ClientBase.Handlers;
 using System;

@@ -4,12 +4,13 @@
  * singleton and converts each entry along with its array position. It returns an empty list when
  * the data is missing or is not a WaferInfo array.
  */
-using Aitex.Core.Common;
-using Aitex.Core.Util;
+using Torrozo.Core.Common;
+using Torrozo.Core.Util;
 using MECF.Framework.Common.DataCenter;
 using OpenSEMI.ClientBase;
 using System.Collections.Generic;
 using WaferInfo = OpenSEMI.ClientBase.WaferInfo;
+using WaferStatus = Torrozo.Core.Common.WaferStatus;
 
 namespace VirgoUI.Client.Models.Sys
 {
@@ -27,7 +28,7 @@ namespace VirgoUI.Client.Models.Sys
             List<WaferInfo> infolist = new List<WaferInfo>();
             // For moduleID "LP1" the data key is "LP1.ModuleWaferList".
             string data = moduleID + ".ModuleWaferList";
-            if (Singleton<QueryDataClient>.Instance.Service.GetData(data) is Aitex.Core.Common.WaferInfo[] list)
+            if (Singleton<QueryDataClient>.Instance.Service.GetData(data) is Torrozo.Core.Common.WaferInfo[] list)
             {
                 for (int i = 0; i < list.Length; i++)
                 {
@@ -37,7 +38,7 @@ namespace VirgoUI.Client.Models.Sys
             return infolist;
         }
 
-        private WaferInfo WaferInfoConverter(Aitex.Core.Common.WaferInfo awafer, string modid, int slotid)
+        private WaferInfo WaferInfoConverter(Torrozo.Core.Common.WaferInfo awafer, string modid, int slotid)
         {
             WaferInfo info = new WaferInfo();
             info.ModuleID = modid;
@@ -56,7 +57,7 @@ namespace VirgoUI.Client.Models.Sys
         /// None, a waiting wafer gives ExistWafer, and an InProcess_PRE wafer is split by its
         /// ProcessState.
         /// </summary>
-        private int WaferStatusConverter(Aitex.Core.Common.WaferInfo awafer)
+        private int WaferStatusConverter(Torrozo.Core.Common.WaferInfo awafer)
         {
             if (awafer.Status == WaferStatus.None)
                 return (int)CassetteSlotMappingForUI.None;

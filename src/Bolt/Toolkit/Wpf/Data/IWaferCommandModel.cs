@@ -1,7 +1,6 @@
 using Torrozo.Core.UI.ControlDataContext;
 using Torrozo.Core.Util;
 using Bolt.Toolkit.Wpf.Data.Enum;
-using MECF.Framework.UI.Core.Converters;
 using System.Windows.Input;
 
 namespace Bolt.Toolkit.Wpf.Data

@@ -5,9 +5,10 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Aitex.Core.Util;
+using Torrozo.Core.Util;
 using MECF.Framework.Common.DataCenter;
 using MECF.Framework.Common.IOCore;
+using MECF.Framework.Common.OperationCenter;
 
 namespace VirgoUI.Client.Models.Common.IO
 {
@@ -224,10 +225,12 @@ namespace VirgoUI.Client.Models.Common.IO
 
         public void SetAO(string name, float value)
         {
+            Singleton<InvokeClient>.Instance.Service.DoOperation("System.SetAoValue", name, value);
         }
 
         public void SetDO(string name, bool value)
         {
+            Singleton<InvokeClient>.Instance.Service.DoOperation("System.SetDoValue", name, value);
         }
     }
 }

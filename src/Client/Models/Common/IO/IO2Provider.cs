@@ -6,13 +6,11 @@
  * bindable rows carrying index, name, address and value. Digital lists use BoolValue and analog
  * lists use ShortValue, and every call fetches the list again through GetData.
  */
-using Torrozo.Core.Common.DeviceData;
 using Torrozo.Core.RT.Log;
 using Torrozo.Core.Util;
 using MECF.Framework.Common.DataCenter;
 using MECF.Framework.Common.IOCore;
-using MECF.Framework.Common.SubstrateTrackings;
-using MECF.Framework.UI.Client.ClientBase.Popup;
+using MECF.Framework.Common.OperationCenter;
 using OpenSEMI.ClientBase;
 using OpenSEMI.ClientBase.IO;
 using System;
@@ -247,10 +245,12 @@ namespace VirgoUI.Client.Models.Common.IO
 
         public void SetAO(string name, float value)
         {
+            Singleton<InvokeClient>.Instance.Service.DoOperation("System.SetAoValue", name, value);
         }
 
         public void SetDO(string name, bool value)
         {
+            Singleton<InvokeClient>.Instance.Service.DoOperation("System.SetDoValue", name, value);
         }
     }
 }

@@ -1,4 +1,4 @@
-using Aitex.Core.Util;
+using Torrozo.Core.Util;
 using MECF.Framework.Common.OperationCenter;
 using OpenSEMI.ClientBase.ServiceProvider;
 

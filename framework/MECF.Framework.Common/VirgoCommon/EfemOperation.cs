@@ -1,0 +1,12 @@
+namespace VirgoCommon
+{
+    /// <summary>
+    /// EFEM and load port commands; the name is the operation sent to the RT after the module.
+    /// </summary>
+    public enum EfemOperation
+    {
+        Home,
+        Map,
+        BuzzerOff,
+    }
+}

@@ -1,0 +1,29 @@
+namespace OpenSEMI.ClientBase
+{
+    /// <summary>
+    /// How the UI shows a cassette slot.
+    /// </summary>
+    public enum CassetteSlotMappingForUI
+    {
+        None,
+        ExistWafer,
+        Assign,
+        InProcess,
+        ProcessEnd,
+        ProcessAbort,
+        CheckWarn,
+    }
+
+    /// <summary>
+    /// One slot's wafer as the UI shows it; WaferStatus holds a CassetteSlotMappingForUI value.
+    /// </summary>
+    public class WaferInfo
+    {
+        public string ModuleID { get; set; }
+        public int SlotID { get; set; }
+        public int SlotIndex { get; set; }
+        public string WaferID { get; set; }
+        public string SourceName { get; set; }
+        public int WaferStatus { get; set; }
+    }
+}

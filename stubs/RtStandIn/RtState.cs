@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Xml.Linq;
+using MECF.Framework.Common.IOCore;
+using Torrozo.Core.Common;
+
+namespace RtStandIn
+{
+    /// <summary>
+    /// What the stand-in knows: config values, data values, IO lists and the wafers of each
+    /// module, seeded from the settings file, and the events it has recorded.
+    /// </summary>
+    public class RtState
+    {
+        private static readonly Dictionary<string, Type> Types = new Dictionary<string, Type>
+        {
+            { "bool", typeof(bool) }, { "int", typeof(int) }, { "double", typeof(double) }, { "string", typeof(string) },
+        };
+
+        public Dictionary<string, object> Config { get; } = new Dictionary<string, object>();
+        public Dictionary<string, object> Data { get; } = new Dictionary<string, object>();
+        public List<string> Events { get; } = new List<string>();
+        public string RecipeFolder { get; private set; }
+
+        public RtState(string settingsFile, string recipeFolder)
+        {
+            RecipeFolder = recipeFolder;
+            var settings = XElement.Load(settingsFile);
+            foreach (var e in settings.Elements("Config"))
+                Config[(string)e.Attribute("name")] = Parse(e);
+            foreach (var e in settings.Elements("Data"))
+                Data[(string)e.Attribute("name")] = Parse(e);
+            foreach (var list in settings.Elements("IoList"))
+                Data[(string)list.Attribute("name")] = list.Elements("Io").Select(e => new NotifiableIoItem
+                {
+                    Provider = (string)e.Attribute("provider"),
+                    Name = (string)e.Attribute("name"),
+                    Index = (int)e.Attribute("index"),
+                    Address = (string)e.Attribute("address"),
+                    BoolValue = (bool?)e.Attribute("bool") ?? false,
+                    ShortValue = (short?)(int?)e.Attribute("short") ?? 0,
+                }).ToList();
+            foreach (var module in settings.Elements("Wafers"))
+            {
+                var wafers = Enumerable.Range(0, (int)module.Attribute("slots")).Select(i => new WaferInfo()).ToArray();
+                foreach (var e in module.Elements("Wafer"))
+                    wafers[(int)e.Attribute("slot")] = new WaferInfo
+                    {
+                        WaferID = (string)e.Attribute("id"),
+                        WaferOrigin = (string)e.Attribute("origin"),
+                        Status = (WaferStatus)Enum.Parse(typeof(WaferStatus), (string)e.Attribute("status")),
+                        ProcessState = (EnumWaferProcessStatus)Enum.Parse(typeof(EnumWaferProcessStatus), (string)e.Attribute("process") ?? "Idle"),
+                        ProcessJob = (string)e.Attribute("job"),
+                    };
+                Data[(string)module.Attribute("module") + ".ModuleWaferList"] = wafers;
+            }
+        }
+
+        private static object Parse(XElement e)
+        {
+            return Convert.ChangeType((string)e.Attribute("value"), Types[(string)e.Attribute("type") ?? "string"], CultureInfo.InvariantCulture);
+        }
+
+        public IEnumerable<NotifiableIoItem> IoItems
+        {
+            get { return Data.Values.OfType<List<NotifiableIoItem>>().SelectMany(l => l); }
+        }
+
+        /// <summary>
+        /// Records the operation as an event and applies it where it names a part of the state.
+        /// </summary>
+        public void Apply(string operation, object[] args)
+        {
+            lock (this)
+            {
+                Events.Add(operation + "(" + string.Join(", ", args ?? new object[0]) + ")");
+                switch (operation)
+                {
+                    case "System.SetConfig":
+                        Config[(string)args[0]] = args[1];
+                        break;
+                    case "System.SetDoValue":
+                        foreach (var io in IoItems.Where(io => io.Name == (string)args[0]))
+                            io.BoolValue = Convert.ToBoolean(args[1]);
+                        break;
+                    case "System.SetAoValue":
+                    case "System.SetAoValue32":
+                        foreach (var io in IoItems.Where(io => io.Name == (string)args[0]))
+                            io.ShortValue = Convert.ToInt16(args[1]);
+                        break;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using System.IO;
+using RtStandIn;
+using Xunit;
+
+namespace VirgoUI.Tests
+{
+    /// <summary>
+    /// The RT stand-in, hosted on loopback for the whole test run, with a fresh recipe folder.
+    /// </summary>
+    public class RtFixture : IDisposable
+    {
+        public RtServer Server { get; private set; }
+
+        public RtFixture()
+        {
+            var recipes = Path.Combine(Path.GetTempPath(), "VirgoUI.Tests.Recipes." + Guid.NewGuid().ToString("N"));
+            Server = RtServer.Start(AppDomain.CurrentDomain.BaseDirectory, recipes);
+        }
+
+        public void Dispose()
+        {
+            Server.Close();
+            if (Directory.Exists(Server.State.RecipeFolder))
+                Directory.Delete(Server.State.RecipeFolder, true);
+        }
+    }
+
+    [CollectionDefinition("RT")]
+    public class RtCollection : ICollectionFixture<RtFixture>
+    {
+    }
+}
