@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using System.ServiceModel;
+using MECF.Framework.Common.ControlDataContext;
 using MECF.Framework.Common.DataCenter;
 
 namespace RtStandIn
@@ -30,6 +32,16 @@ namespace RtStandIn
         public Dictionary<string, object> PollData(IEnumerable<string> keys)
         {
             return keys.Distinct().ToDictionary(key => key, GetData);
+        }
+
+        public DataTable QueryData(string sql)
+        {
+            return _state.Database.QueryData(sql);
+        }
+
+        public List<HistoryDataItem> GetHistoryData(List<string> keys, string recipeRunGuid, string module)
+        {
+            return _state.Database.GetHistoryData(keys, recipeRunGuid);
         }
     }
 }

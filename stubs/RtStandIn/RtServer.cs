@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
 using System.ServiceModel;
-using System.ServiceModel.Configuration;
 using MECF.Framework.Common.DataCenter;
 using MECF.Framework.Common.OperationCenter;
 using MECF.Framework.Common.RecipeCenter;
@@ -26,11 +25,10 @@ namespace RtStandIn
             var server = new RtServer();
             server.State = new RtState(Path.Combine(settingsFolder, "RtSettings.xml"),
                 recipeFolder ?? Path.Combine(settingsFolder, "Recipes"));
-            var clients = (ClientSection)ConfigurationManager.GetSection("system.serviceModel/client");
-            foreach (ChannelEndpointElement endpoint in clients.Endpoints)
+            foreach (var endpoint in RtEndpoints.All)
             {
                 var host = new ServiceHost(server.CreateService(endpoint.Contract));
-                var service = host.AddServiceEndpoint(endpoint.Contract, new NetTcpBinding(SecurityMode.None) { MaxReceivedMessageSize = int.MaxValue }, endpoint.Address);
+                var service = host.AddServiceEndpoint(endpoint.Contract, RtEndpoints.Binding, endpoint.Address);
                 KnownTypesBehavior.Apply(service.Contract);
                 host.Open();
                 server._hosts.Add(host);

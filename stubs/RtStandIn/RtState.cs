@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using MECF.Framework.Common.IOCore;
 using Torrozo.Core.Common;
+using Torrozo.Core.Common.DeviceData;
 
 namespace RtStandIn
 {
@@ -19,15 +21,20 @@ namespace RtStandIn
             { "bool", typeof(bool) }, { "int", typeof(int) }, { "double", typeof(double) }, { "string", typeof(string) },
         };
 
+        private readonly Dictionary<AITRfData, float> _rfPower = new Dictionary<AITRfData, float>();
+
         public Dictionary<string, object> Config { get; } = new Dictionary<string, object>();
         public Dictionary<string, object> Data { get; } = new Dictionary<string, object>();
         public List<string> Events { get; } = new List<string>();
         public string RecipeFolder { get; private set; }
+        public RtDatabase Database { get; private set; }
 
         public RtState(string settingsFile, string recipeFolder)
         {
             RecipeFolder = recipeFolder;
             var settings = XElement.Load(settingsFile);
+            Database = new RtDatabase((string)settings.Element("Database").Attribute("connection"),
+                Path.Combine(Path.GetDirectoryName(settingsFile), "Schema.sql"));
             foreach (var e in settings.Elements("Config"))
                 Config[(string)e.Attribute("name")] = Parse(e);
             foreach (var e in settings.Elements("Data"))
@@ -42,6 +49,9 @@ namespace RtStandIn
                     BoolValue = (bool?)e.Attribute("bool") ?? false,
                     ShortValue = (short?)(int?)e.Attribute("short") ?? 0,
                 }).ToList();
+            foreach (var e in settings.Elements("Rf"))
+                Data[(string)e.Attribute("module") + "." + (string)e.Attribute("device") + ".DeviceData"] =
+                    new AITRfData { Module = (string)e.Attribute("module"), DeviceName = (string)e.Attribute("device") };
             foreach (var module in settings.Elements("Wafers"))
             {
                 var wafers = Enumerable.Range(0, (int)module.Attribute("slots")).Select(i => new WaferInfo()).ToArray();
@@ -56,6 +66,18 @@ namespace RtStandIn
                     };
                 Data[(string)module.Attribute("module") + ".ModuleWaferList"] = wafers;
             }
+        }
+
+        /// <summary>
+        /// The generator's forward power follows its set power while RF is on.
+        /// </summary>
+        private void ApplyRf(AITRfData rf, string operation, object value)
+        {
+            if (operation == AITRfOperation.SetPower.ToString())
+                _rfPower[rf] = Convert.ToSingle(value, CultureInfo.InvariantCulture);
+            else if (operation == AITRfOperation.RFONOFF.ToString())
+                rf.IsRfOn = Convert.ToBoolean(value, CultureInfo.InvariantCulture);
+            rf.ForwardPower = rf.IsRfOn && _rfPower.TryGetValue(rf, out var power) ? power : 0;
         }
 
         private static object Parse(XElement e)
@@ -89,6 +111,11 @@ namespace RtStandIn
                     case "System.SetAoValue32":
                         foreach (var io in IoItems.Where(io => io.Name == (string)args[0]))
                             io.ShortValue = Convert.ToInt16(args[1]);
+                        break;
+                    default:
+                        var device = operation.Substring(0, Math.Max(0, operation.LastIndexOf('.')));
+                        if (Data.TryGetValue(device + ".DeviceData", out var data) && data is AITRfData rf)
+                            ApplyRf(rf, operation.Substring(device.Length + 1), args[0]);
                         break;
                 }
             }

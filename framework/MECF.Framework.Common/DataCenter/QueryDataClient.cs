@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Data;
 using System.ServiceModel;
+using MECF.Framework.Common.ControlDataContext;
 using MECF.Framework.Common.IOCore;
 using Torrozo.Core.WCF;
 
@@ -14,12 +16,26 @@ namespace MECF.Framework.Common.DataCenter
         [OperationContract]
         [ServiceKnownType(typeof(Torrozo.Core.Common.WaferInfo[]))]
         [ServiceKnownType(typeof(List<NotifiableIoItem>))]
+        [ServiceKnownType(typeof(Torrozo.Core.Common.DeviceData.AITRfData))]
         object GetData(string key);
 
         [OperationContract]
         [ServiceKnownType(typeof(Torrozo.Core.Common.WaferInfo[]))]
         [ServiceKnownType(typeof(List<NotifiableIoItem>))]
+        [ServiceKnownType(typeof(Torrozo.Core.Common.DeviceData.AITRfData))]
         Dictionary<string, object> PollData(IEnumerable<string> keys);
+
+        /// <summary>
+        /// Runs a query on the RT's history database.
+        /// </summary>
+        [OperationContract]
+        DataTable QueryData(string sql);
+
+        /// <summary>
+        /// The samples of these data items during a recipe run.
+        /// </summary>
+        [OperationContract]
+        List<HistoryDataItem> GetHistoryData(List<string> keys, string recipeRunGuid, string module);
     }
 
     public class QueryDataClient : RtClient<QueryDataClient, IQueryDataService>

@@ -1,12 +1,7 @@
 using Torrozo.Core.Common.DeviceData;
 using Torrozo.Core.RT.Log;
-using Torrozo.Core.RT.OperationCenter;
-using Torrozo.Core.UI.ControlBase;
-using Torrozo.Core.UI.MVVM;
-using Torrozo.Core.UI.View.CalibrationTable;
 using Torrozo.Core.Util;
 using Torrozo.Core.Utilities;
-using Torrozo.UI.Control.DataBaseUI;
 using Caliburn.Micro;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
@@ -26,6 +21,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media;
+using Color = System.Windows.Media.Color;
 using System.Xml.Serialization;
 using VirgoUI.Client.Models.Sys;
 

@@ -1,4 +1,9 @@
+using System.Collections.Generic;
+using System.Configuration;
+using System.Linq;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.ServiceModel.Configuration;
 using Torrozo.Core.Util;
 
 namespace Torrozo.Core.WCF
@@ -14,7 +19,8 @@ namespace Torrozo.Core.WCF
 
         protected RtClient(string endpointName)
         {
-            _factory = new ChannelFactory<TService>(endpointName);
+            var endpoint = RtEndpoints.All.First(e => e.Name == endpointName);
+            _factory = new ChannelFactory<TService>(RtEndpoints.Binding, new EndpointAddress(endpoint.Address));
             KnownTypesBehavior.Apply(_factory.Endpoint.Contract);
         }
 
@@ -29,6 +35,24 @@ namespace Torrozo.Core.WCF
                     return _service;
                 }
             }
+        }
+    }
+
+    /// <summary>
+    /// The RT's endpoints as the config's client section names them. The binding is made here:
+    /// Mono's WCF looks a configured contract up in every loaded assembly, and fails on those
+    /// that need WPF.
+    /// </summary>
+    public static class RtEndpoints
+    {
+        public static Binding Binding
+        {
+            get { return new NetTcpBinding(SecurityMode.None) { MaxReceivedMessageSize = int.MaxValue }; }
+        }
+
+        public static IEnumerable<ChannelEndpointElement> All
+        {
+            get { return ((ClientSection)ConfigurationManager.GetSection("system.serviceModel/client")).Endpoints.Cast<ChannelEndpointElement>(); }
         }
     }
 }

@@ -4,17 +4,11 @@
  * ParameterNode raises a change notification only for Selected, so bound check boxes update while
  * Name and the child and parent links do not.
  */
-using Aitex.Core.RT.SCCore;
-using Aitex.Core.UI.View.QueryViewer;
 using Aitex.Core.UI.View.Smart;
-using Aitex.Core.Util;
-using Caliburn.Micro.Core;
-using CustomDataGrid;
+using Torrozo.Core.Util;
+using Caliburn.Micro;
 using ExcelLibrary.SpreadSheet;
 using MECF.Framework.Common.Equipment;
-using MECF.Framework.Common.Equipment.CoreModules;
-using MECF.Framework.Common.ProcessCtrl;
-using SciChart.Charting.Model.DataSeries;
 using System;
 using System.Collections.ObjectModel;
 using System.Timers;

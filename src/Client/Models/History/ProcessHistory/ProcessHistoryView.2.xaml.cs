@@ -13,9 +13,7 @@ using Torrozo.Core.Util;
 using MECF.Framework.Common.CommonData;
 using MECF.Framework.Common.ControlDataContext;
 using MECF.Framework.Common.DataCenter;
-using MECF.Framework.Common.DBCore;
 using MECF.Framework.Common.Utilities;
-using MECF.Framework.UI.Client.CenterViews.Equipments.Modules;
 using OpenSEMI.ClientBase;
 using SciChart.Charting.Visuals;
 using SciChart.Charting.Visuals.Annotations;
@@ -27,6 +25,7 @@ using System.Linq;
 using System.Windows.Input;
 using Microsoft.Win32;
 using System.IO;
+using Action = System.Action;
 
 namespace VirgoUI.Client.Models.History.ProcessHistory
 {
@@ -208,11 +207,12 @@ namespace VirgoUI.Client.Models.History.ProcessHistory
                 try
                 {
                     string sql = String.Format("select time AS InternalTimeStamp");
-                    foreach (var dataId in dataIdList)
+                    foreach (var dataId in dataIdList.Distinct())
                     {
-                        if (!returnDatas.Keys.Contains(dataId) && dataId.StartsWith(chamber + "."))
+                        if (dataId.StartsWith(chamber + "."))
                         {
-                            returnDatas[dataId] = new List<Tuple<DateTime, double>>();
+                            if (!returnDatas.Keys.Contains(dataId))
+                                returnDatas[dataId] = new List<Tuple<DateTime, double>>();
                             sql += "," + string.Format("\"{0}\"", dataId.Replace("\"", "\"\""));
                         }
                     }

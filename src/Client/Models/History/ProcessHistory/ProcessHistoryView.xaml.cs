@@ -102,7 +102,7 @@ namespace VirgoUI.Client.Models.History.ProcessHistory
             }
             catch (Exception ex)
             {
-                Aitex.Core.RT.Log.LOG.Error(ex.Message, ex);
+                Torrozo.Core.RT.Log.LOG.Error(ex.Message, ex);
             }
         }
 
@@ -165,7 +165,7 @@ namespace VirgoUI.Client.Models.History.ProcessHistory
             }
             catch (Exception ex)
             {
-                Aitex.Core.RT.Log.LOG.Error(ex.Message, ex);
+                Torrozo.Core.RT.Log.LOG.Error(ex.Message, ex);
             }
         }
 
