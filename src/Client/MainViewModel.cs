@@ -9,11 +9,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
+using Action = System.Action;
 using Torrozo.Core.Account;
 using Torrozo.Core.Common.DeviceData;
 using Torrozo.Core.RT.Event;
 using Torrozo.Core.RT.Log;
-using Torrozo.Core.UI.Dialog;
 using Torrozo.Core.Util;
 using Torrozo.Core.WCF;
 using Caliburn.Micro;
@@ -32,14 +32,9 @@ using SciChart.Charting.ChartModifiers;
 using SciChart.Charting.Visuals;
 using SciChart.Charting.Visuals.Annotations;
 using SciChart.Charting.Visuals.Axes;
-using SciChart.Charting.Visuals.Axes.LabelProviders;
-using SciChart.Data.Model;
 using VirgoUI.Client.Models.History.ProcessHistory;
-using VirgoUI.Client.Models.Maintenance;
-using VirgoUI.Client.Models.Operate.StandBy;
 using VirgoUI.Client.Models.Operate.WaferAssociation;
 using VirgoUI.Client.Models.PMs;
-using VirgoUI.Client.Module;
 
 namespace VirgoUI.Client
 {
@@ -907,7 +902,7 @@ namespace VirgoUI.Client
             set
             {
                 roles = value;
-                RaisePropertyChangedEventImmediately("Roles");
+                NotifyOfPropertyChange("Roles");
             }
         }
         public ICommand MenuItemClickCommand

@@ -8,7 +8,7 @@ using System.Reflection;
 using System.Threading.Tasks;
 using Torrozo.Core.RT.Log;
 using Torrozo.Core.Util;
-using Caliburn.Micro.Core;
+using Caliburn.Micro;
 using MECF.Framework.Common.DataCenter;
 using MECF.Framework.Common.OperationCenter;
 using SciChart.Core.Extensions;

@@ -23,5 +23,20 @@ CREATE TABLE IF NOT EXISTS "recipe_step_data" (
     "step_time" real
 );
 
+CREATE TABLE IF NOT EXISTS "stats_data" (
+    "name" text PRIMARY KEY,
+    "is_visible" boolean,
+    "description" text,
+    "value" integer,
+    "total" integer,
+    "enable_warning" boolean,
+    "warning_value" integer,
+    "enable_alarm" boolean,
+    "alarm_value" integer
+);
+
 -- The samples of a chamber are kept in one table a day, named "yyyyMMdd.<chamber>": "time" holds
 -- the sample time in ticks, and each data item has a column named "<chamber>.<item>".
+
+INSERT INTO "stats_data" VALUES ('PMA.ProcessedWaferCount', true, 'Wafers processed in PMA', 0, 0, false, 0, false, 0) ON CONFLICT DO NOTHING;
+INSERT INTO "stats_data" VALUES ('PMB.ProcessedWaferCount', true, 'Wafers processed in PMB', 0, 0, false, 0, false, 0) ON CONFLICT DO NOTHING;

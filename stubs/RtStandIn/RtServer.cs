@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
 using System.ServiceModel;
+using MECF.Framework.Common.Account.Extends;
 using MECF.Framework.Common.DataCenter;
 using MECF.Framework.Common.OperationCenter;
 using MECF.Framework.Common.RecipeCenter;
@@ -41,6 +42,8 @@ namespace RtStandIn
             if (contract == typeof(IQueryDataService).FullName) return new QueryDataService(State);
             if (contract == typeof(IInvokeService).FullName) return new InvokeService(State);
             if (contract == typeof(IRecipeService).FullName) return new RecipeService(State.RecipeFolder);
+            if (contract == typeof(IEventService).FullName) return new EventService(State);
+            if (contract == typeof(IAccountService).FullName) return new AccountService(State.Settings);
             throw new ConfigurationErrorsException("no RT service for " + contract);
         }
 

@@ -7,6 +7,7 @@ using System.Xml.Linq;
 using MECF.Framework.Common.IOCore;
 using Torrozo.Core.Common;
 using Torrozo.Core.Common.DeviceData;
+using Torrozo.Core.RT.Event;
 
 namespace RtStandIn
 {
@@ -25,14 +26,15 @@ namespace RtStandIn
 
         public Dictionary<string, object> Config { get; } = new Dictionary<string, object>();
         public Dictionary<string, object> Data { get; } = new Dictionary<string, object>();
-        public List<string> Events { get; } = new List<string>();
+        public List<EventItem> Events { get; } = new List<EventItem>();
         public string RecipeFolder { get; private set; }
         public RtDatabase Database { get; private set; }
+        public XElement Settings { get; private set; }
 
         public RtState(string settingsFile, string recipeFolder)
         {
             RecipeFolder = recipeFolder;
-            var settings = XElement.Load(settingsFile);
+            var settings = Settings = XElement.Load(settingsFile);
             Database = new RtDatabase((string)settings.Element("Database").Attribute("connection"),
                 Path.Combine(Path.GetDirectoryName(settingsFile), "Schema.sql"));
             foreach (var e in settings.Elements("Config"))
@@ -52,6 +54,14 @@ namespace RtStandIn
             foreach (var e in settings.Elements("Rf"))
                 Data[(string)e.Attribute("module") + "." + (string)e.Attribute("device") + ".DeviceData"] =
                     new AITRfData { Module = (string)e.Attribute("module"), DeviceName = (string)e.Attribute("device") };
+            var tower = settings.Element("SignalTower");
+            Data["System.SignalTower.DeviceData"] = new AITSignalTowerData
+            {
+                IsRedLightOn = (bool)tower.Attribute("red"),
+                IsYellowLightOn = (bool)tower.Attribute("yellow"),
+                IsGreenLightOn = (bool)tower.Attribute("green"),
+                IsBuzzerOn = (bool)tower.Attribute("buzzer"),
+            };
             foreach (var module in settings.Elements("Wafers"))
             {
                 var wafers = Enumerable.Range(0, (int)module.Attribute("slots")).Select(i => new WaferInfo()).ToArray();
@@ -66,6 +76,12 @@ namespace RtStandIn
                     };
                 Data[(string)module.Attribute("module") + ".ModuleWaferList"] = wafers;
             }
+        }
+
+        public void AddEvent(EventType type, EventLevel level, string description, string explanation)
+        {
+            lock (this)
+                Events.Add(new EventItem { Id = Events.Count, OccuringTime = DateTime.Now, Type = type, Level = level, Description = description, Explaination = explanation });
         }
 
         /// <summary>
@@ -97,9 +113,13 @@ namespace RtStandIn
         {
             lock (this)
             {
-                Events.Add(operation + "(" + string.Join(", ", args ?? new object[0]) + ")");
+                var level = operation == "System.Stats.Alarm" ? EventLevel.Critical : operation == "System.Stats.Warning" ? EventLevel.Warning : EventLevel.Info;
+                AddEvent(EventType.Log, level, operation + "(" + string.Join(", ", args ?? new object[0]) + ")", "");
                 switch (operation)
                 {
+                    case "EFEM.BuzzerOff":
+                        ((AITSignalTowerData)Data["System.SignalTower.DeviceData"]).IsBuzzerOn = false;
+                        break;
                     case "System.SetConfig":
                         Config[(string)args[0]] = args[1];
                         break;

@@ -63,6 +63,12 @@ namespace SciChart.Core.Extensions
                 action(item);
         }
 
+        public static void RemoveIfContains<T>(this IList<T> list, T item)
+        {
+            if (list.Contains(item))
+                list.Remove(item);
+        }
+
         public static bool IsEmpty<T>(this IEnumerable<T> source)
         {
             using (var e = source.GetEnumerator())
@@ -95,6 +101,7 @@ namespace SciChart.Charting.Visuals.Axes
 
     public class NumericAxis : FrameworkElement, IAxis
     {
+        public string AxisTitle { get; set; }
     }
 }
 
@@ -120,6 +127,13 @@ namespace SciChart.Charting.Visuals.Annotations
         public double RotationAngle { get; set; }
         public Brush Foreground { get; set; }
         public string Text { get; set; }
+    }
+
+    public class TextAnnotation : FrameworkElement, IAnnotation
+    {
+        public string Text { get; set; }
+        public IComparable X1 { get; set; }
+        public IComparable Y1 { get; set; }
     }
 
     public class VerticalLineAnnotation : FrameworkElement, IAnnotation

@@ -22,8 +22,8 @@ namespace VirgoUI.Tests
             LoadPortProvider.Instance.LoadLP("LP1");
             LoadPortProvider.Instance.MapLP("LP2");
 
-            Assert.Contains("LP1.Load()", _rt.Server.State.Events);
-            Assert.Contains("LP2.Map()", _rt.Server.State.Events);
+            Assert.Contains("LP1.Load()", _rt.Server.State.Events.Select(e => e.Description));
+            Assert.Contains("LP2.Map()", _rt.Server.State.Events.Select(e => e.Description));
         }
 
         [Fact]
@@ -33,7 +33,7 @@ namespace VirgoUI.Tests
             EFEMProvider.Instance.Reset("EfemRobot");
             EFEMProvider.Instance.Abort("EFEM");
 
-            var events = _rt.Server.State.Events;
+            var events = _rt.Server.State.Events.Select(e => e.Description).ToList();
             Assert.Contains("Aligner1.Home()", events);
             Assert.Contains("EfemRobot.Reset()", events);
             Assert.Contains("EFEM.Abort()", events);

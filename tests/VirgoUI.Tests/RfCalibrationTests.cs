@@ -55,6 +55,20 @@ namespace VirgoUI.Tests
         }
 
         [Fact]
+        public void APageChartsTheDataItemsOfItsChamber()
+        {
+            Singleton<Virgo_D.UI.Config.SystemConfigManager>.Instance.Initialize();
+            var page = new RFCalibrationViewModel { SystemName = "PMB" };
+
+            var withoutBias = page.GetDataElements("zh-CN", "A", "PMB");
+            var withBias = page.GetDataElements("en-US", "B", "PMB");
+
+            Assert.Equal(Tuple.Create("腔体压力", "ChamberPressure", true), withoutBias["PMB.ChamberPressure"]);
+            Assert.False(withoutBias.ContainsKey("PMB.BiasRF.ForwardPower"));
+            Assert.Equal("Bias RF Forward Power", withBias["PMB.BiasRF.ForwardPower"].Item1);
+        }
+
+        [Fact]
         public void ASavedTableIsReloadedAndABadOneGivesTheDefaultRows()
         {
             var page = OpenPage();

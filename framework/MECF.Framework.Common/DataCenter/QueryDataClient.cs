@@ -17,12 +17,14 @@ namespace MECF.Framework.Common.DataCenter
         [ServiceKnownType(typeof(Torrozo.Core.Common.WaferInfo[]))]
         [ServiceKnownType(typeof(List<NotifiableIoItem>))]
         [ServiceKnownType(typeof(Torrozo.Core.Common.DeviceData.AITRfData))]
+        [ServiceKnownType(typeof(Torrozo.Core.Common.DeviceData.AITSignalTowerData))]
         object GetData(string key);
 
         [OperationContract]
         [ServiceKnownType(typeof(Torrozo.Core.Common.WaferInfo[]))]
         [ServiceKnownType(typeof(List<NotifiableIoItem>))]
         [ServiceKnownType(typeof(Torrozo.Core.Common.DeviceData.AITRfData))]
+        [ServiceKnownType(typeof(Torrozo.Core.Common.DeviceData.AITSignalTowerData))]
         Dictionary<string, object> PollData(IEnumerable<string> keys);
 
         /// <summary>

@@ -7,10 +7,8 @@
 namespace VirgoUI.Client.Models
 {
     using System.Windows;
-    using System.Windows.Controls;
-    using System.Windows.Input;
-    using MECF.Framework.Common.ToolLayout;
-    using OpenSEMI.Ctrlib.Controls;
+        using System.Windows.Input;
+        using OpenSEMI.Ctrlib.Controls;
     using OpenSEMI.ClientBase;
 
     public class UnitModel : OpenSEMI.ClientBase.BaseModel

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading;
 
 namespace Torrozo.Core.Util
@@ -11,12 +12,16 @@ namespace Torrozo.Core.Util
     {
         private readonly int _interval;
         private readonly Func<bool> _onTimer;
+        private static readonly List<PeriodicJob> Jobs = new List<PeriodicJob>();
         private readonly ManualResetEvent _running = new ManualResetEvent(false);
+        private volatile bool _stopped;
 
         public PeriodicJob(int intervalMs, Func<bool> onTimer, string threadName, bool startNow, bool isBackground)
         {
             _interval = intervalMs;
             _onTimer = onTimer;
+            lock (Jobs)
+                Jobs.Add(this);
             new Thread(Run) { Name = threadName, IsBackground = isBackground }.Start();
             if (startNow)
                 Start();
@@ -32,12 +37,25 @@ namespace Torrozo.Core.Util
             _running.Reset();
         }
 
+        /// <summary>
+        /// Ends every job of the process.
+        /// </summary>
+        public static void StopAll()
+        {
+            lock (Jobs)
+                foreach (var job in Jobs)
+                {
+                    job._stopped = true;
+                    job._running.Set();
+                }
+        }
+
         private void Run()
         {
             while (true)
             {
                 _running.WaitOne();
-                if (!_onTimer())
+                if (_stopped || !_onTimer())
                     return;
                 Thread.Sleep(_interval);
             }

@@ -15,4 +15,19 @@ namespace Torrozo.Core.Util
 
         public string ModuleKey { get; private set; }
     }
+
+    /// <summary>
+    /// Marks a property whose object has [Subscription] members of its own, read under the
+    /// module's name.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Property)]
+    public class SubscriptionModuleAttribute : Attribute
+    {
+        public SubscriptionModuleAttribute(string module)
+        {
+            Module = module;
+        }
+
+        public string Module { get; private set; }
+    }
 }

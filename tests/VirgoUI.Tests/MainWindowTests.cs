@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using MECF.Framework.Common.OperationCenter;
+using MECF.Framework.UI.Core.Accounts;
+using OpenSEMI.ClientBase;
+using Torrozo.Core.RT.Event;
+using Torrozo.Core.WCF;
+using Xunit;
+
+namespace VirgoUI.Tests
+{
+    [Collection("RT")]
+    public class MainWindowTests
+    {
+        public MainWindowTests(RtFixture rt)
+        {
+        }
+
+        [Fact]
+        public void ARoleSeesItsMenusWithItsPermissions()
+        {
+            var app = new BaseApp();
+            app.Initialize(true);
+            var roles = RoleAccountProvider.Instance.GetRoles();
+            Assert.Equal(new[] { "Manager", "Operator" }, roles.Select(r => r.RoleName));
+            Assert.True(roles[1].IsAutoLogout);
+
+            app.MenuManager.LoadMenu(RoleAccountProvider.Instance.GetMenusByRole("1", app.MenuLoader.MenuList));
+
+            var top = Assert.Single(app.MenuManager.MenuItems);
+            var page = Assert.Single(top.MenuItems);
+            Assert.Equal("VirgoUI.Client.Models.History.ProcessHistory.ProcessHistoryViewModel", page.ViewModel);
+            Assert.Same(top, page.Parent);
+            Assert.Equal((int)MenuPermissionEnum.MP_READ, app.GetPermission("ProcessHistory"));
+            Assert.Equal((int)MenuPermissionEnum.MP_NONE, app.GetPermission("RFCalibrationPMA"));
+
+            app.MenuManager.LoadMenu(RoleAccountProvider.Instance.GetMenusByRole("0", app.MenuLoader.MenuList));
+            Assert.Equal(new[] { "DataLog", "PMA", "PMB" }, app.MenuManager.MenuItems.Select(m => m.MenuID));
+            Assert.Equal("PMB", app.MenuManager.MenuItems[2].MenuItems[0].System);
+            Assert.Equal((int)MenuPermissionEnum.MP_READ_WRITE, app.GetPermission("RFCalibrationPMB"));
+        }
+
+        [Fact]
+        public void OperationsComeBackAsEvents()
+        {
+            var events = new List<EventItem>();
+            EventClient.Instance.OnEvent += e => { lock (events) events.Add(e); };
+            EventClient.Instance.Start();
+
+            InvokeClient.Instance.Service.DoOperation("System.Reset");
+            InvokeClient.Instance.Service.DoOperation("System.Stats.Alarm", "PMA.ProcessedWaferCount");
+
+            for (var i = 0; i < 50 && !events.Any(e => e.Description.StartsWith("System.Stats.Alarm")); i++)
+                Thread.Sleep(100);
+            lock (events)
+            {
+                Assert.Contains(events, e => e.Description == "System.Reset()" && e.Type == EventType.Log && e.Level == EventLevel.Info);
+                Assert.Contains(events, e => e.Description == "System.Stats.Alarm(PMA.ProcessedWaferCount)" && e.Level == EventLevel.Critical);
+            }
+        }
+    }
+}
