@@ -68,6 +68,18 @@ namespace RtStandIn
             return _roles;
         }
 
+        public List<AccountInfo> GetAccounts()
+        {
+            return _accounts.Select(a => new AccountInfo
+            {
+                AccountId = (string)a.Attribute("user"),
+                FirstName = (string)a.Attribute("firstName"),
+                LastName = (string)a.Attribute("lastName"),
+                Email = (string)a.Attribute("email"),
+                RoleIds = ((string)a.Attribute("roles")).Split(',').ToList(),
+            }).ToList();
+        }
+
         private static string Hash(string password)
         {
             using (var sha = SHA256.Create())

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.ServiceModel;
+using System.Xml.Linq;
 using MECF.Framework.Common.ControlDataContext;
 using MECF.Framework.Common.DataCenter;
 
@@ -21,6 +22,31 @@ namespace RtStandIn
         {
             lock (_state)
                 return _state.Config.TryGetValue(key, out var value) ? value : null;
+        }
+
+        public string GetConfigTree()
+        {
+            var root = new XElement("Config");
+            lock (_state)
+                foreach (var config in _state.Config.OrderBy(c => c.Key))
+                {
+                    var parts = config.Key.Split('.');
+                    var section = root;
+                    foreach (var part in parts.Take(parts.Length - 1))
+                    {
+                        var sub = section.Elements("Section").FirstOrDefault(e => (string)e.Attribute("Name") == part);
+                        if (sub == null)
+                            section.Add(sub = new XElement("Section", new XAttribute("Name", part)));
+                        section = sub;
+                    }
+                    section.Add(new XElement("Item", new XAttribute("Name", parts.Last()), new XAttribute("Type", TypeName(config.Value)), new XAttribute("Value", config.Value ?? "")));
+                }
+            return root.ToString();
+        }
+
+        private static string TypeName(object value)
+        {
+            return value is bool ? "Bool" : value is int ? "Int" : value is double || value is float ? "Double" : "String";
         }
 
         public object GetData(string key)

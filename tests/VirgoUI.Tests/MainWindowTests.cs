@@ -28,7 +28,8 @@ namespace VirgoUI.Tests
 
             app.MenuManager.LoadMenu(RoleAccountProvider.Instance.GetMenusByRole("1", app.MenuLoader.MenuList));
 
-            var top = Assert.Single(app.MenuManager.MenuItems);
+            Assert.Equal(new[] { "DataLog", "Utility" }, app.MenuManager.MenuItems.Select(m => m.MenuID));
+            var top = app.MenuManager.MenuItems[0];
             var page = Assert.Single(top.MenuItems);
             Assert.Equal("VirgoUI.Client.Models.History.ProcessHistory.ProcessHistoryViewModel", page.ViewModel);
             Assert.Same(top, page.Parent);
@@ -36,7 +37,7 @@ namespace VirgoUI.Tests
             Assert.Equal((int)MenuPermissionEnum.MP_NONE, app.GetPermission("RFCalibrationPMA"));
 
             app.MenuManager.LoadMenu(RoleAccountProvider.Instance.GetMenusByRole("0", app.MenuLoader.MenuList));
-            Assert.Equal(new[] { "DataLog", "PMA", "PMB" }, app.MenuManager.MenuItems.Select(m => m.MenuID));
+            Assert.Equal(new[] { "DataLog", "PMA", "PMB", "Utility" }, app.MenuManager.MenuItems.Select(m => m.MenuID));
             Assert.Equal("PMB", app.MenuManager.MenuItems[2].MenuItems[0].System);
             Assert.Equal((int)MenuPermissionEnum.MP_READ_WRITE, app.GetPermission("RFCalibrationPMB"));
         }

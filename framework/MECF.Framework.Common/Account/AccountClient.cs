@@ -33,6 +33,9 @@ namespace MECF.Framework.Common.Account.Extends
 
         [OperationContract]
         List<Role> GetRoles();
+
+        [OperationContract]
+        List<AccountInfo> GetAccounts();
     }
 
     public class AccountClient : RtClient<AccountClient, IAccountService>

@@ -13,6 +13,13 @@ namespace MECF.Framework.Common.DataCenter
         [OperationContract]
         object GetConfig(string key);
 
+        /// <summary>
+        /// The RT's config as XML: nested Section elements (Name) holding Item elements (Name,
+        /// Type as a DataType name, Value).
+        /// </summary>
+        [OperationContract]
+        string GetConfigTree();
+
         [OperationContract]
         [ServiceKnownType(typeof(Torrozo.Core.Common.WaferInfo[]))]
         [ServiceKnownType(typeof(List<NotifiableIoItem>))]

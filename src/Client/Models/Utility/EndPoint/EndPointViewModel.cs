@@ -8,13 +8,13 @@
  */
 using System.Collections.Generic;
 using System.Windows.Input;
-using Aitex.Core.UI.MVVM;
+using Torrozo.Core.UI.MVVM;
 using MECF.Framework.Common.CommonData;
 using MECF.Framework.Common.DataCenter;
 using MECF.Framework.Common.OperationCenter;
 using OpenSEMI.ClientBase;
 using VirgoUI.Client.Models.Sys;
-using Aitex.Core.Util;
+using Torrozo.Core.Util;
 
 namespace VirgoUI.Client.Models.Utility.EndPoint
 {
