@@ -1,9 +1,12 @@
+using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.ServiceModel;
 using System.Xml.Linq;
+using MECF.Framework.Common.CommonData;
 using MECF.Framework.Common.ControlDataContext;
+using Torrozo.Core.RT.Event;
 using MECF.Framework.Common.DataCenter;
 
 namespace RtStandIn
@@ -63,6 +66,53 @@ namespace RtStandIn
         public DataTable QueryData(string sql)
         {
             return _state.Database.QueryData(sql);
+        }
+
+        public List<HistoryProcessData> QueryDBProcess(string sql)
+        {
+            return _state.Database.QueryData(sql).Rows.Cast<DataRow>().Select(r => new HistoryProcessData
+            {
+                Guid = r.Field<string>("guid"),
+                WaferDataGuid = r.Field<string>("wafer_data_guid"),
+                ProcessIn = r.Field<string>("process_in"),
+                RecipeName = r.Field<string>("recipe_name"),
+                ProcessStatus = r.Field<string>("process_status"),
+                SlotId = r.Field<int?>("slot_id"),
+                LotId = r.Field<string>("lot_id"),
+                ProcessBeginTime = r.Field<DateTime?>("process_begin_time"),
+                ProcessEndTime = r.Field<DateTime?>("process_end_time"),
+            }).ToList();
+        }
+
+        public List<HistoryCarrierData> QueryDBCarrier(string sql)
+        {
+            return _state.Database.QueryData(sql).Rows.Cast<DataRow>().Select(r => new HistoryCarrierData
+            {
+                Guid = r.Field<string>("guid"),
+                CarrierId = r.Field<string>("carrier_id"),
+                Station = r.Field<string>("station"),
+                LoadTime = r.Field<DateTime?>("load_time"),
+                UnloadTime = r.Field<DateTime?>("unload_time"),
+            }).ToList();
+        }
+
+        public List<EventItem> QueryDBEvent(DateTime begin, DateTime end)
+        {
+            return _state.Database.QueryData("SELECT * FROM event_data WHERE occur_time >= @p0 AND occur_time <= @p1 ORDER BY occur_time, id", begin, end)
+                .Rows.Cast<DataRow>().Select(r => new EventItem
+                {
+                    Id = r.Field<int>("id"),
+                    OccuringTime = r.Field<DateTime>("occur_time"),
+                    Type = (EventType)Enum.Parse(typeof(EventType), r.Field<string>("event_type")),
+                    Level = (EventLevel)Enum.Parse(typeof(EventLevel), r.Field<string>("level")),
+                    Description = r.Field<string>("description"),
+                    Explaination = r.Field<string>("explaination"),
+                }).ToList();
+        }
+
+        public Dictionary<string, object> PollConfig(IEnumerable<string> keys)
+        {
+            return keys.Distinct().ToDictionary(key => key, GetConfig);
         }
 
         public List<HistoryDataItem> GetHistoryData(List<string> keys, string recipeRunGuid, string module)

@@ -80,8 +80,14 @@ namespace RtStandIn
 
         public void AddEvent(EventType type, EventLevel level, string description, string explanation)
         {
+            var item = new EventItem { OccuringTime = DateTime.Now, Type = type, Level = level, Description = description, Explaination = explanation };
             lock (this)
-                Events.Add(new EventItem { Id = Events.Count, OccuringTime = DateTime.Now, Type = type, Level = level, Description = description, Explaination = explanation });
+            {
+                item.Id = Events.Count;
+                Events.Add(item);
+            }
+            Database.Execute("INSERT INTO event_data VALUES (@p0, @p1, @p2, @p3, @p4, @p5)",
+                item.Id, item.OccuringTime, type.ToString(), level.ToString(), description, explanation);
         }
 
         /// <summary>

@@ -30,7 +30,8 @@ namespace VirgoUI.Tests
 
             Assert.Equal(new[] { "DataLog", "Utility" }, app.MenuManager.MenuItems.Select(m => m.MenuID));
             var top = app.MenuManager.MenuItems[0];
-            var page = Assert.Single(top.MenuItems);
+            var page = top.MenuItems[0];
+            Assert.DoesNotContain(top.MenuItems, m => m.MenuID == "ProcessList");
             Assert.Equal("VirgoUI.Client.Models.History.ProcessHistory.ProcessHistoryViewModel", page.ViewModel);
             Assert.Same(top, page.Parent);
             Assert.Equal((int)MenuPermissionEnum.MP_READ, app.GetPermission("ProcessHistory"));

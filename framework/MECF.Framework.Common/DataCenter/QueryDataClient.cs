@@ -1,7 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.Data;
 using System.ServiceModel;
+using MECF.Framework.Common.CommonData;
 using MECF.Framework.Common.ControlDataContext;
+using Torrozo.Core.RT.Event;
 using MECF.Framework.Common.IOCore;
 using Torrozo.Core.WCF;
 
@@ -45,6 +48,28 @@ namespace MECF.Framework.Common.DataCenter
         /// </summary>
         [OperationContract]
         List<HistoryDataItem> GetHistoryData(List<string> keys, string recipeRunGuid, string module);
+
+        /// <summary>
+        /// The process_data rows that the query selects.
+        /// </summary>
+        [OperationContract]
+        List<HistoryProcessData> QueryDBProcess(string sql);
+
+        /// <summary>
+        /// The carrier_data rows that the query selects.
+        /// </summary>
+        [OperationContract]
+        List<HistoryCarrierData> QueryDBCarrier(string sql);
+
+        /// <summary>
+        /// The events recorded between the two times, oldest first.
+        /// </summary>
+        [OperationContract]
+        List<EventItem> QueryDBEvent(DateTime begin, DateTime end);
+
+        [OperationContract]
+        [ServiceKnownType(typeof(Torrozo.Core.Common.DeviceData.AITRfData))]
+        Dictionary<string, object> PollConfig(IEnumerable<string> keys);
     }
 
     public class QueryDataClient : RtClient<QueryDataClient, IQueryDataService>

@@ -8,11 +8,7 @@
 using Torrozo.Core.RT.Log;
 using Torrozo.Core.Util;
 using MECF.Framework.Common.CommonData;
-using MECF.Framework.Common.DataAccess.DBStorage;
 using MECF.Framework.Common.DataCenter;
-using MECF.Framework.Common.SubstrateTrackings;
-using MECF.Framework.UI.Client.ClientBase.Popup;
-using OpenSEMI.Ctrlib.LogCtrl;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;
