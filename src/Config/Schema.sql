@@ -111,6 +111,32 @@ CREATE TABLE IF NOT EXISTS "event_data" (
     "explaination" text
 );
 
+CREATE TABLE IF NOT EXISTS "leak_check_data" (
+    "id" text PRIMARY KEY,
+    "module" text,
+    "check_date" timestamp,
+    "mode" text,
+    "leak_check_time" integer,
+    "begin_pressure" double precision,
+    "end_pressure" double precision,
+    "leak_rate" double precision,
+    "status" text
+);
+
+-- Each MFC verification run of a chamber: one row a set point.
+CREATE TABLE IF NOT EXISTS "mfc_verification_data" (
+    "verification_guid" text,
+    "module" text,
+    "mfc_name" text,
+    "create_time" timestamp,
+    "setpoint" real,
+    "calculate_value" real,
+    "elapse_time" real,
+    "deviation" real,
+    "result" boolean,
+    "pressure" real
+);
+
 INSERT INTO "stats_data" VALUES ('PMA.ProcessedWaferCount', true, 'Wafers processed in PMA', 0, 0, false, 0, false, 0) ON CONFLICT DO NOTHING;
 INSERT INTO "stats_data" VALUES ('PMB.ProcessedWaferCount', true, 'Wafers processed in PMB', 0, 0, false, 0, false, 0) ON CONFLICT DO NOTHING;
 INSERT INTO "stats_rf_pump_data" VALUES ('PMA.Rf', 'PMA source RF on time (h)', NULL, 0, 0, 2000, false) ON CONFLICT DO NOTHING;

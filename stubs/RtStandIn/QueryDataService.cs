@@ -68,6 +68,27 @@ namespace RtStandIn
             return _state.Database.QueryData(sql);
         }
 
+        public DataTable QueryData(string sql, params object[] parameters)
+        {
+            return _state.Database.QueryData(sql, parameters);
+        }
+
+        public List<LeakCheckResultItem> GetHistoryLeakCheck(string module)
+        {
+            return _state.Database.QueryData("SELECT * FROM leak_check_data WHERE module = @p0 ORDER BY check_date DESC", module)
+                .Rows.Cast<DataRow>().Select(r => new LeakCheckResultItem
+                {
+                    Id = r.Field<string>("id"),
+                    CheckDate = r.Field<DateTime>("check_date"),
+                    Mode = r.Field<string>("mode"),
+                    LeakCheckTime = r.Field<int>("leak_check_time"),
+                    BeginPressure = r.Field<double>("begin_pressure"),
+                    EndPressure = r.Field<double>("end_pressure"),
+                    LeakRate = r.Field<double>("leak_rate"),
+                    Status = r.Field<string>("status"),
+                }).ToList();
+        }
+
         public List<HistoryProcessData> QueryDBProcess(string sql)
         {
             return _state.Database.QueryData(sql).Rows.Cast<DataRow>().Select(r => new HistoryProcessData

@@ -8,6 +8,8 @@ using MECF.Framework.Common.IOCore;
 using Torrozo.Core.Common;
 using Torrozo.Core.Common.DeviceData;
 using Torrozo.Core.RT.Event;
+using System.Threading;
+using VirgoCommon;
 
 namespace RtStandIn
 {
@@ -51,6 +53,8 @@ namespace RtStandIn
                     BoolValue = (bool?)e.Attribute("bool") ?? false,
                     ShortValue = (short?)(int?)e.Attribute("short") ?? 0,
                 }).ToList();
+            foreach (var e in settings.Elements("Gauge"))
+                Data[(string)e.Attribute("name")] = new AITPressureMeterData { FeedBack = (double)e.Attribute("value"), Unit = (string)e.Attribute("unit") };
             foreach (var e in settings.Elements("Rf"))
                 Data[(string)e.Attribute("module") + "." + (string)e.Attribute("device") + ".DeviceData"] =
                     new AITRfData { Module = (string)e.Attribute("module"), DeviceName = (string)e.Attribute("device") };
@@ -88,6 +92,36 @@ namespace RtStandIn
             }
             Database.Execute("INSERT INTO event_data VALUES (@p0, @p1, @p2, @p3, @p4, @p5)",
                 item.Id, item.OccuringTime, type.ToString(), level.ToString(), description, explanation);
+        }
+
+        private readonly Dictionary<string, Tuple<Timer, object[]>> _leakChecks = new Dictionary<string, Tuple<Timer, object[]>>();
+
+        /// <summary>
+        /// A leak check of the module: it pumps down and then waits for the times it is given
+        /// (in seconds, the first two arguments), then records its result and the module is idle
+        /// again.
+        /// </summary>
+        private void StartLeakCheck(string module, object[] args)
+        {
+            if (_leakChecks.ContainsKey(module)) return;
+            var seconds = Convert.ToInt32(args[0]) + Convert.ToInt32(args[1]);
+            Data[module + "." + StateData.PMState] = (int)PMState.LeakCheck;
+            _leakChecks[module] = Tuple.Create(new Timer(_ => EndLeakCheck(module, "Succeed"), null, seconds * 1000, Timeout.Infinite), args);
+        }
+
+        private void EndLeakCheck(string module, string status)
+        {
+            lock (this)
+            {
+                if (!_leakChecks.TryGetValue(module, out var check)) return;
+                check.Item1.Dispose();
+                _leakChecks.Remove(module);
+                Data[module + "." + StateData.PMState] = (int)PMState.Idle;
+                var gauge = Data.TryGetValue(module + "." + VirgoDevice.ProcessGauge, out var data) ? (AITPressureMeterData)data : new AITPressureMeterData();
+                var seconds = Convert.ToInt32(check.Item2[1]);
+                Database.Execute("INSERT INTO leak_check_data VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8)", Guid.NewGuid().ToString(), module, DateTime.Now,
+                    Convert.ToString(check.Item2[2]), seconds, gauge.FeedBack, gauge.FeedBack, 0.0, status);
+            }
         }
 
         /// <summary>
@@ -137,6 +171,15 @@ namespace RtStandIn
                     case "System.SetAoValue32":
                         foreach (var io in IoItems.Where(io => io.Name == (string)args[0]))
                             io.ShortValue = Convert.ToInt16(args[1]);
+                        break;
+                    case var leakCheck when leakCheck.EndsWith(".LeakCheck"):
+                        StartLeakCheck(leakCheck.Substring(0, leakCheck.Length - ".LeakCheck".Length), args);
+                        break;
+                    case var abort when abort.EndsWith(".Abort") && _leakChecks.ContainsKey(abort.Substring(0, abort.Length - ".Abort".Length)):
+                        EndLeakCheck(abort.Substring(0, abort.Length - ".Abort".Length), "Aborted");
+                        break;
+                    case var delete when delete.EndsWith(".DeleteLeakCheck"):
+                        Database.Execute("DELETE FROM leak_check_data WHERE id = @p0", (string)args[0]);
                         break;
                     default:
                         var device = operation.Substring(0, Math.Max(0, operation.LastIndexOf('.')));

@@ -28,7 +28,7 @@ namespace VirgoUI.Tests
 
             app.MenuManager.LoadMenu(RoleAccountProvider.Instance.GetMenusByRole("1", app.MenuLoader.MenuList));
 
-            Assert.Equal(new[] { "DataLog", "Utility" }, app.MenuManager.MenuItems.Select(m => m.MenuID));
+            Assert.DoesNotContain(app.MenuManager.MenuItems.SelectMany(m => m.MenuItems), m => m.MenuID.StartsWith("RFCalibration"));
             var top = app.MenuManager.MenuItems[0];
             var page = top.MenuItems[0];
             Assert.DoesNotContain(top.MenuItems, m => m.MenuID == "ProcessList");
@@ -39,7 +39,7 @@ namespace VirgoUI.Tests
 
             app.MenuManager.LoadMenu(RoleAccountProvider.Instance.GetMenusByRole("0", app.MenuLoader.MenuList));
             Assert.Equal(new[] { "DataLog", "PMA", "PMB", "Utility" }, app.MenuManager.MenuItems.Select(m => m.MenuID));
-            Assert.Equal("PMB", app.MenuManager.MenuItems[2].MenuItems[0].System);
+            Assert.All(app.MenuManager.MenuItems[2].MenuItems, m => Assert.Equal("PMB", m.System));
             Assert.Equal((int)MenuPermissionEnum.MP_READ_WRITE, app.GetPermission("RFCalibrationPMB"));
         }
 

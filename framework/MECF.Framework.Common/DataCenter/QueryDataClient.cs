@@ -28,6 +28,7 @@ namespace MECF.Framework.Common.DataCenter
         [ServiceKnownType(typeof(List<NotifiableIoItem>))]
         [ServiceKnownType(typeof(Torrozo.Core.Common.DeviceData.AITRfData))]
         [ServiceKnownType(typeof(Torrozo.Core.Common.DeviceData.AITSignalTowerData))]
+        [ServiceKnownType(typeof(Torrozo.Core.Common.DeviceData.AITPressureMeterData))]
         object GetData(string key);
 
         [OperationContract]
@@ -35,6 +36,7 @@ namespace MECF.Framework.Common.DataCenter
         [ServiceKnownType(typeof(List<NotifiableIoItem>))]
         [ServiceKnownType(typeof(Torrozo.Core.Common.DeviceData.AITRfData))]
         [ServiceKnownType(typeof(Torrozo.Core.Common.DeviceData.AITSignalTowerData))]
+        [ServiceKnownType(typeof(Torrozo.Core.Common.DeviceData.AITPressureMeterData))]
         Dictionary<string, object> PollData(IEnumerable<string> keys);
 
         /// <summary>
@@ -42,6 +44,18 @@ namespace MECF.Framework.Common.DataCenter
         /// </summary>
         [OperationContract]
         DataTable QueryData(string sql);
+
+        /// <summary>
+        /// Runs a query whose values are handed as parameters @p0, @p1, ...
+        /// </summary>
+        [OperationContract(Name = "QueryDataWithParameters")]
+        DataTable QueryData(string sql, params object[] parameters);
+
+        /// <summary>
+        /// The leak checks of the module, newest first.
+        /// </summary>
+        [OperationContract]
+        List<LeakCheckResultItem> GetHistoryLeakCheck(string module);
 
         /// <summary>
         /// The samples of these data items during a recipe run.
@@ -68,7 +82,6 @@ namespace MECF.Framework.Common.DataCenter
         List<EventItem> QueryDBEvent(DateTime begin, DateTime end);
 
         [OperationContract]
-        [ServiceKnownType(typeof(Torrozo.Core.Common.DeviceData.AITRfData))]
         Dictionary<string, object> PollConfig(IEnumerable<string> keys);
     }
 

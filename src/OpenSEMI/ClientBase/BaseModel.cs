@@ -27,4 +27,12 @@ namespace OpenSEMI.ClientBase
         /// </summary>
         public PageID Page { get; protected set; }
     }
+
+    /// <summary>
+    /// The permission that an operation needs.
+    /// </summary>
+    public enum Permission
+    {
+        PERMISSION_EXECUTE = MenuPermissionEnum.MP_READ_WRITE,
+    }
 }

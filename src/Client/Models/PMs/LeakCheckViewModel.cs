@@ -263,7 +263,7 @@ namespace VirgoUI.Client.Models.PMs
         }
         public void LeakCheck()
         {
-            if (!(MenuPermission == (int)Permission.PERMISSION_EXECUTE)) return;
+            if (!(MenuPermission == (int)OpenSEMI.ClientBase.Permission.PERMISSION_EXECUTE)) return;
             if (!this.IsLeakCheck)
             {
                 Singleton<InvokeClient>.Instance.Service.DoOperation("System.SetConfig", SystemName + ".Pump.LeakCheckPumpingTime", LeakCheckPumpDownTimeSetPoint.ToString());
@@ -276,14 +276,14 @@ namespace VirgoUI.Client.Models.PMs
 
         public void AbortLeakCheck()
         {
-            if (!(MenuPermission == (int)Permission.PERMISSION_EXECUTE)) return;
+            if (!(MenuPermission == (int)OpenSEMI.ClientBase.Permission.PERMISSION_EXECUTE)) return;
             if (System.Windows.MessageBox.Show("是否确认停止检漏？", "JetPlasma", System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
                 Singleton<InvokeClient>.Instance.Service.DoOperation(SystemName + ".Abort");
         }
 
         public void DeleteLeakCheck()
         {
-            if (!(MenuPermission == (int)Permission.PERMISSION_EXECUTE)) return;
+            if (!(MenuPermission == (int)OpenSEMI.ClientBase.Permission.PERMISSION_EXECUTE)) return;
             if (CurrentLeakCheckResultItem == null)
             {
                 System.Windows.MessageBox.Show("请先选择要删除的检漏记录", "JetPlasma", System.Windows.MessageBoxButton.OK);

@@ -1,4 +1,3 @@
-using Torrozo.Core.UI.ControlDevice;
 using Torrozo.Core.UI.MVVM;
 
 using MECF.Framework.Common.CommonData;

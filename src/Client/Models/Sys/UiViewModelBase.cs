@@ -8,6 +8,7 @@ using MECF.Framework.Common.DataCenter;
 using OpenSEMI.ClientBase;
 using Torrozo.Core.RT.Log;
 using Torrozo.Core.Util;
+using Torrozo.Core.Utilities;
 using Virgo_D.UI.Config;
 
 namespace VirgoUI.Client.Models.Sys
@@ -52,6 +53,11 @@ namespace VirgoUI.Client.Models.Sys
         {
             base.OnDeactivate(close);
             _timer.Pause();
+        }
+
+        public void InvokePropertyChanged(string propertyName)
+        {
+            NotifyOfPropertyChange(propertyName);
         }
 
         protected virtual void InvokeBeforeUpdateProperty(Dictionary<string, object> data)
@@ -102,7 +108,7 @@ namespace VirgoUI.Client.Models.Sys
             }
             Execute.OnUIThread(() =>
             {
-                foreach (var property in GetType().GetProperties())
+                foreach (var property in GetType().GetProperties().Where(p => p.GetCustomAttribute<IgnorePropertyChangeAttribute>() == null))
                     NotifyOfPropertyChange(property.Name);
                 InvokeAfterUpdateProperty(data);
             });
