@@ -156,6 +156,14 @@ namespace RtStandIn
             return LoadSetting(path, "RecipeTemplate.xml");
         }
 
+        /// <summary>
+        /// The sequences are the recipes of the path "Sequence".
+        /// </summary>
+        public List<string> GetSequenceNameList()
+        {
+            return GetRecipesByPath("Sequence", false).ToList();
+        }
+
         private string LoadSetting(string path, string fileName)
         {
             return ReadText(Path.Combine(Folder(path), fileName));

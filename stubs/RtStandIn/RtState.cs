@@ -36,6 +36,7 @@ namespace RtStandIn
         public RtState(string settingsFile, string recipeFolder)
         {
             RecipeFolder = recipeFolder;
+            Data["System.AlarmEvent"] = new List<EventItem>();
             var settings = Settings = XElement.Load(settingsFile);
             Database = new RtDatabase((string)settings.Element("Database").Attribute("connection"),
                 Path.Combine(Path.GetDirectoryName(settingsFile), "Schema.sql"));
@@ -82,6 +83,58 @@ namespace RtStandIn
             }
         }
 
+        private static readonly Dictionary<string, Tuple<string, object>> FaCommands = new Dictionary<string, Tuple<string, object>>
+        {
+            { "FAEnable", Tuple.Create<string, object>("System.CommunicationStatus", "EnabledCommunicating") },
+            { "FADisable", Tuple.Create<string, object>("System.CommunicationStatus", "Disabled") },
+            { "FAOnline", Tuple.Create<string, object>("System.ControlStatus", "OnlineRemote") },
+            { "FAOffline", Tuple.Create<string, object>("System.ControlStatus", "EquipmentOffline") },
+            { "FALocal", Tuple.Create<string, object>("System.ControlStatus", "OnlineLocal") },
+            { "FARemote", Tuple.Create<string, object>("System.ControlStatus", "OnlineRemote") },
+            { "FAEnableSpooling", Tuple.Create<string, object>("System.IsSpoolingEnable", true) },
+            { "FADisableSpooling", Tuple.Create<string, object>("System.IsSpoolingEnable", false) },
+        };
+
+        private readonly Dictionary<string, string> _jobs = new Dictionary<string, string>();
+
+        /// <summary>
+        /// A local job of a load port: its name, lot, status and the sequence of each slot are
+        /// the load port's data; a stopped job completes and tells so.
+        /// </summary>
+        private bool ApplyJob(string operation, object[] args)
+        {
+            if (operation == "System.CreateJob")
+            {
+                var module = (string)args[1];
+                _jobs[(string)args[0]] = module;
+                Data[module + ".LocalJobName"] = Data[module + ".JobLotName"] = args[0];
+                Data[module + ".LocalJobStatus"] = (bool)args[3] ? "Executing" : "WaitingForStart";
+                Data[module + ".CurrentRecipeList"] = ((string)args[2]).Split(';').ToList();
+                Data[module + ".JobStartTime"] = DateTime.Now;
+                return true;
+            }
+            if (!operation.StartsWith("System.") || !operation.EndsWith("Job") || args.Length == 0 || !_jobs.TryGetValue((string)args[0], out var lp))
+                return false;
+            switch (operation)
+            {
+                case "System.StartJob":
+                case "System.ResumeJob":
+                    Data[lp + ".LocalJobStatus"] = "Executing";
+                    break;
+                case "System.PauseJob":
+                    Data[lp + ".LocalJobStatus"] = "Paused";
+                    break;
+                default:
+                    if (operation == "System.StopJob")
+                        AddEvent(EventType.Message, EventLevel.Complete, "Lot completed", string.Join(";", lp, Data.TryGetValue(lp + ".WaferSize", out var size) ? size : "", args[0],
+                            ((List<string>)Data[lp + ".CurrentRecipeList"]).Count(n => n.Length > 0), Data[lp + ".JobStartTime"], DateTime.Now));
+                    _jobs.Remove((string)args[0]);
+                    Data[lp + ".LocalJobName"] = Data[lp + ".LocalJobStatus"] = "";
+                    break;
+            }
+            return true;
+        }
+
         public void AddEvent(EventType type, EventLevel level, string description, string explanation)
         {
             var item = new EventItem { OccuringTime = DateTime.Now, Type = type, Level = level, Description = description, Explaination = explanation };
@@ -89,6 +142,8 @@ namespace RtStandIn
             {
                 item.Id = Events.Count;
                 Events.Add(item);
+                if (level == EventLevel.Warning || level == EventLevel.Error || level == EventLevel.Critical)
+                    Data["System.AlarmEvent"] = new List<EventItem>((List<EventItem>)Data["System.AlarmEvent"]) { item };
             }
             Database.Execute("INSERT INTO event_data VALUES (@p0, @p1, @p2, @p3, @p4, @p5)",
                 item.Id, item.OccuringTime, type.ToString(), level.ToString(), description, explanation);
@@ -136,9 +191,15 @@ namespace RtStandIn
             rf.ForwardPower = rf.IsRfOn && _rfPower.TryGetValue(rf, out var power) ? power : 0;
         }
 
+        /// <summary>
+        /// A value of the settings: of a plain type, or of an enum named by its full name.
+        /// </summary>
         private static object Parse(XElement e)
         {
-            return Convert.ChangeType((string)e.Attribute("value"), Types[(string)e.Attribute("type") ?? "string"], CultureInfo.InvariantCulture);
+            var type = (string)e.Attribute("type") ?? "string";
+            if (!Types.ContainsKey(type))
+                return Enum.Parse(typeof(WaferInfo).Assembly.GetType(type, true), (string)e.Attribute("value"));
+            return Convert.ChangeType((string)e.Attribute("value"), Types[type], CultureInfo.InvariantCulture);
         }
 
         public IEnumerable<NotifiableIoItem> IoItems
@@ -155,8 +216,27 @@ namespace RtStandIn
             {
                 var level = operation == "System.Stats.Alarm" ? EventLevel.Critical : operation == "System.Stats.Warning" ? EventLevel.Warning : EventLevel.Info;
                 AddEvent(EventType.Log, level, operation + "(" + string.Join(", ", args ?? new object[0]) + ")", "");
+                if (ApplyJob(operation, args))
+                    return;
                 switch (operation)
                 {
+                    case "System.Reset":
+                        Data["System.AlarmEvent"] = new List<EventItem>();
+                        break;
+                    case "System.SetAutoMode":
+                    case "System.SetManualMode":
+                        Data["System.IsAutoMode"] = operation == "System.SetAutoMode";
+                        break;
+                    case "System.FACommand":
+                        var fa = FaCommands[(string)args[0]];
+                        Data[fa.Item1] = fa.Item2;
+                        break;
+                    case var load when load.EndsWith(".Load") || load.EndsWith(".Unload"):
+                        Data[load.Substring(0, load.LastIndexOf('.')) + ".IsLoaded"] = load.EndsWith(".Load");
+                        break;
+                    case var thickness when thickness.EndsWith(".SetThick") || thickness.EndsWith(".SetThin"):
+                        Data[thickness.Substring(0, thickness.LastIndexOf('.')) + ".WaferThicknessType"] = thickness.Substring(thickness.LastIndexOf('.') + 4);
+                        break;
                     case "EFEM.BuzzerOff":
                         ((AITSignalTowerData)Data["System.SignalTower.DeviceData"]).IsBuzzerOn = false;
                         break;

@@ -29,7 +29,7 @@ namespace VirgoUI.Tests
             app.MenuManager.LoadMenu(RoleAccountProvider.Instance.GetMenusByRole("1", app.MenuLoader.MenuList));
 
             Assert.DoesNotContain(app.MenuManager.MenuItems.SelectMany(m => m.MenuItems), m => m.MenuID.StartsWith("RFCalibration"));
-            var top = app.MenuManager.MenuItems[0];
+            var top = app.MenuManager.MenuItems.Single(m => m.MenuID == "DataLog");
             var page = top.MenuItems[0];
             Assert.DoesNotContain(top.MenuItems, m => m.MenuID == "ProcessList");
             Assert.Equal("VirgoUI.Client.Models.History.ProcessHistory.ProcessHistoryViewModel", page.ViewModel);
@@ -38,8 +38,8 @@ namespace VirgoUI.Tests
             Assert.Equal((int)MenuPermissionEnum.MP_NONE, app.GetPermission("RFCalibrationPMA"));
 
             app.MenuManager.LoadMenu(RoleAccountProvider.Instance.GetMenusByRole("0", app.MenuLoader.MenuList));
-            Assert.Equal(new[] { "DataLog", "PMA", "PMB", "Utility" }, app.MenuManager.MenuItems.Select(m => m.MenuID));
-            Assert.All(app.MenuManager.MenuItems[2].MenuItems, m => Assert.Equal("PMB", m.System));
+            Assert.Equal(new[] { "Operate", "DataLog", "PMA", "PMB", "Utility" }, app.MenuManager.MenuItems.Select(m => m.MenuID));
+            Assert.All(app.MenuManager.MenuItems[3].MenuItems, m => Assert.Equal("PMB", m.System));
             Assert.Equal((int)MenuPermissionEnum.MP_READ_WRITE, app.GetPermission("RFCalibrationPMB"));
         }
 

@@ -11,6 +11,17 @@ using Torrozo.Core.WCF;
 namespace MECF.Framework.Common.DataCenter
 {
     [ServiceContract]
+    [ServiceKnownType(typeof(Torrozo.Core.Common.WaferInfo[]))]
+    [ServiceKnownType(typeof(List<NotifiableIoItem>))]
+    [ServiceKnownType(typeof(Torrozo.Core.Common.DeviceData.AITRfData))]
+    [ServiceKnownType(typeof(Torrozo.Core.Common.DeviceData.AITSignalTowerData))]
+    [ServiceKnownType(typeof(Torrozo.Core.Common.DeviceData.AITPressureMeterData))]
+    [ServiceKnownType(typeof(Torrozo.Core.Common.DeviceData.AITCylinderData))]
+    [ServiceKnownType(typeof(List<string>))]
+    [ServiceKnownType(typeof(List<Torrozo.Core.RT.Event.EventItem>))]
+    [ServiceKnownType(typeof(Torrozo.Sorter.Common.LoadportCassetteState))]
+    [ServiceKnownType(typeof(Torrozo.Sorter.Common.FoupDoorState))]
+    [ServiceKnownType(typeof(Torrozo.Sorter.Common.LidState))]
     public interface IQueryDataService
     {
         [OperationContract]
@@ -24,19 +35,9 @@ namespace MECF.Framework.Common.DataCenter
         string GetConfigTree();
 
         [OperationContract]
-        [ServiceKnownType(typeof(Torrozo.Core.Common.WaferInfo[]))]
-        [ServiceKnownType(typeof(List<NotifiableIoItem>))]
-        [ServiceKnownType(typeof(Torrozo.Core.Common.DeviceData.AITRfData))]
-        [ServiceKnownType(typeof(Torrozo.Core.Common.DeviceData.AITSignalTowerData))]
-        [ServiceKnownType(typeof(Torrozo.Core.Common.DeviceData.AITPressureMeterData))]
         object GetData(string key);
 
         [OperationContract]
-        [ServiceKnownType(typeof(Torrozo.Core.Common.WaferInfo[]))]
-        [ServiceKnownType(typeof(List<NotifiableIoItem>))]
-        [ServiceKnownType(typeof(Torrozo.Core.Common.DeviceData.AITRfData))]
-        [ServiceKnownType(typeof(Torrozo.Core.Common.DeviceData.AITSignalTowerData))]
-        [ServiceKnownType(typeof(Torrozo.Core.Common.DeviceData.AITPressureMeterData))]
         Dictionary<string, object> PollData(IEnumerable<string> keys);
 
         /// <summary>

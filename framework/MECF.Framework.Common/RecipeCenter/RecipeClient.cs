@@ -54,6 +54,12 @@ namespace MECF.Framework.Common.RecipeCenter
 
         [OperationContract]
         string GetRecipeTemplateByPath(string path);
+
+        /// <summary>
+        /// The sequence files, by relative name.
+        /// </summary>
+        [OperationContract]
+        List<string> GetSequenceNameList();
     }
 
     public class RecipeClient : RtClient<RecipeClient, IRecipeService>

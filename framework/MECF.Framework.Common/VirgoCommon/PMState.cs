@@ -12,6 +12,9 @@ namespace VirgoCommon
         Processing,
         Cleaning,
         Error,
+        Fault,
+        IDLE,
+        UNKNOWN,
     }
 
     public enum LeakCheckMode

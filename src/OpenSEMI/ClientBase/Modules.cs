@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using System.Windows.Controls;
+using Caliburn.Micro;
+using MECF.Framework.Common.DataCenter;
 using MECF.Framework.Common.OperationCenter;
+using VirgoUI.Client.Models.Sys;
 using OpenSEMI.Ctrlib.Controls;
 
 namespace OpenSEMI.ClientBase
@@ -21,14 +24,15 @@ namespace OpenSEMI.ClientBase
         public bool IsJobDone { get; set; }
     }
 
-    public class WaferManager
+    public class WaferManager : PropertyChangedBase
     {
-        public WaferManager()
-        {
-            Wafers = new List<WaferInfo>();
-        }
+        private List<WaferInfo> _wafers = new List<WaferInfo>();
 
-        public List<WaferInfo> Wafers { get; set; }
+        public List<WaferInfo> Wafers
+        {
+            get { return _wafers; }
+            set { _wafers = value; NotifyOfPropertyChange("Wafers"); }
+        }
     }
 
     /// <summary>
@@ -42,6 +46,32 @@ namespace OpenSEMI.ClientBase
         {
             foreach (var module in new[] { "LP1", "LP2", "EfemRobot", "Aligner", "TMRobot", "LLA", "LLB", "PM1", "PM2", "PM3", "PM4", "PM5", "PM6" })
                 ModuleInfos[module] = new ModuleInfo(module);
+        }
+
+        /// <summary>
+        /// Reads the modules' wafers from the RT, top slot first. A module keeps its WaferInfo
+        /// objects while its slot count stays, so what the UI set on them stays too.
+        /// </summary>
+        public static void Refresh(params ModuleInfo[] modules)
+        {
+            var reader = new WaferStatusImp(QueryDataClient.Instance.Service);
+            foreach (var module in modules)
+            {
+                var wafers = reader.GetWaferStatus(module.ModuleID);
+                wafers.Reverse();
+                var current = module.WaferManager.Wafers;
+                if (current.Count != wafers.Count)
+                {
+                    module.WaferManager.Wafers = wafers;
+                    continue;
+                }
+                for (var i = 0; i < wafers.Count; i++)
+                {
+                    current[i].WaferID = wafers[i].WaferID;
+                    current[i].SourceName = wafers[i].SourceName;
+                    current[i].WaferStatus = wafers[i].WaferStatus;
+                }
+            }
         }
     }
 

@@ -1,3 +1,5 @@
+using Caliburn.Micro;
+
 namespace OpenSEMI.ClientBase
 {
     /// <summary>
@@ -17,8 +19,19 @@ namespace OpenSEMI.ClientBase
     /// <summary>
     /// One slot's wafer as the UI shows it; WaferStatus holds a CassetteSlotMappingForUI value.
     /// </summary>
-    public class WaferInfo
+    public class WaferInfo : PropertyChangedBase
     {
+        private string _sequenceName = string.Empty;
+
+        /// <summary>
+        /// The sequence chosen for the wafer's job.
+        /// </summary>
+        public string SequenceName
+        {
+            get { return _sequenceName; }
+            set { _sequenceName = value; NotifyOfPropertyChange("SequenceName"); }
+        }
+
         public string ModuleID { get; set; }
         public int SlotID { get; set; }
         public int SlotIndex { get; set; }

@@ -1,9 +1,4 @@
-using VirgoUI.Client.Platform;
-using Aitex.ControlEx;
-using Aitex.Core.RT.Alarm;
-using MECF.Framework.Common.SubstrateTrackings;
 using OpenSEMI.ClientBase;
-using OpenSEMI.ClientBase.SubstrateViewBase;
 using OpenSEMI.Ctrlib.Controls;
 using System.Windows;
 using System.Windows.Controls;

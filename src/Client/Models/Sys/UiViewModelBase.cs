@@ -18,14 +18,30 @@ namespace VirgoUI.Client.Models.Sys
     /// [Subscription] members and of Subscribe, writes the values into those members and
     /// tells the view.
     /// </summary>
-    public class UiViewModelBase : BaseModel
+    public class UiViewModelBase : UnitModel
     {
         private readonly PeriodicJob _timer;
         private readonly List<string> _keys = new List<string>();
+        private bool _modulesInitialized;
 
         public UiViewModelBase()
         {
             _timer = new PeriodicJob(1000, OnTimer, "UIUpdaterThread - " + GetType().Name, false, true);
+            ModuleTemperature = new Dictionary<string, float>();
+        }
+
+        /// <summary>
+        /// The temperature shown for each chamber.
+        /// </summary>
+        public Dictionary<string, float> ModuleTemperature { get; private set; }
+
+        /// <summary>
+        /// Takes the load ports' modules, whose wafers are then read from the RT at each poll.
+        /// </summary>
+        protected void InitModules()
+        {
+            InitFOUP();
+            _modulesInitialized = true;
         }
 
         /// <summary>
@@ -91,6 +107,8 @@ namespace VirgoUI.Client.Models.Sys
                 keys = members.Keys.Union(_keys).ToList();
             if (keys.Count == 0) return;
 
+            if (_modulesInitialized)
+                ModuleManager.Refresh(FOUPA, FOUPB);
             var data = QueryDataClient.Instance.Service.PollData(keys);
             if (data == null) return;
             InvokeBeforeUpdateProperty(data);

@@ -7,10 +7,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
-using Aitex.Core.RT.Event;
-using Aitex.Core.UI.View.Common;
-using Aitex.Core.Utilities;
-using MECF.Framework.Common.CommonData.DataSubscription3;
+using Torrozo.Core.RT.Event;
+using Torrozo.Core.UI.View.Common;
+using Torrozo.Core.Utilities;
 using VirgoUI.Client.Models.Sys;
 
 namespace VirgoUI.Client.Models.Operate.Alarm

@@ -6,7 +6,7 @@
  * otherwise the call does nothing.
  */
 using System;
-using Aitex.Core.Util;
+using Torrozo.Core.Util;
 using MECF.Framework.Common;
 using MECF.Framework.Common.OperationCenter;
 using OpenSEMI.ClientBase;

@@ -6,11 +6,9 @@ using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Win32;
 using MECF.Framework.Common.Equipment;
-using Aitex.Core.RT.Log;
+using Torrozo.Core.RT.Log;
 using OpenSEMI.ClientBase;
-using VirgoCommon.View;
-using MECF.Framework.Common.Routine;
-using Aitex.Core.Util;
+using Torrozo.Core.Util;
 using MECF.Framework.Common.CommonData;
 
 namespace VirgoUI.Client.Models.Operate.WaferAssociation

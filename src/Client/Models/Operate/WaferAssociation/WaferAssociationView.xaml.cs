@@ -4,9 +4,8 @@
  */
 using System.Windows;
 using System.Windows.Controls;
-using Aitex.Core.Util;
+using Torrozo.Core.Util;
 using MECF.Framework.Common.OperationCenter;
-using MECF.Framework.UI.Client.CenterViews.Container2P;
 
 
 namespace VirgoUI.Client.Models.Operate.WaferAssociation

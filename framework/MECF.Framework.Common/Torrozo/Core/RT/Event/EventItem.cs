@@ -45,5 +45,11 @@ namespace Torrozo.Core.RT.Event
 
         [DataMember]
         public string Explaination { get; set; }
+
+        [DataMember]
+        public string EventEnum { get; set; }
+
+        [DataMember]
+        public string Solution { get; set; }
     }
 }

@@ -1,0 +1,109 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading;
+using Caliburn.Micro;
+using MECF.Framework.Common.RecipeCenter;
+using MECF.Framework.UI.Core.Accounts;
+using OpenSEMI.ClientBase;
+using VirgoUI.Client.Models.Operate;
+using VirgoUI.Client.Models.Operate.FA;
+using VirgoUI.Client.Models.Operate.WaferAssociation;
+using VirgoUI.Client.Models.Recipe;
+using Xunit;
+
+namespace VirgoUI.Tests
+{
+    [Collection("RT")]
+    public class OperateTests
+    {
+        private readonly RtFixture _rt;
+
+        public OperateTests(RtFixture rt)
+        {
+            _rt = rt;
+        }
+
+        private object Data(string key)
+        {
+            lock (_rt.Server.State)
+                return _rt.Server.State.Data[key];
+        }
+
+        [Fact]
+        public void AJobIsCreatedFromTheSlotsSequencesAndControlled()
+        {
+            BaseApp.Instance = new BaseApp();
+            var page = new OverViewModel();
+            ((IActivate)page).Activate();
+            var lp1 = page.LP1WaferAssociation;
+            for (var i = 0; i < 50 && lp1.ModuleData.WaferManager.Wafers.Count < 25; i++)
+                Thread.Sleep(100);
+
+            lp1.SequenceName = @"Etch\Seq1";
+            lp1.SlotFrom = 2;
+            lp1.SlotTo = 9;
+            page.SetSlot(lp1);
+            lp1.SlotFrom = 4;
+            lp1.SlotTo = 4;
+            page.SkipSlot(lp1);
+            page.CreateJob(lp1);
+
+            Assert.Equal("CJ_Local_LP1", lp1.LotId);
+            Assert.Equal("CJ_Local_LP1", Data("LP1.LocalJobName"));
+            Assert.Equal("Executing", Data("LP1.LocalJobStatus"));
+            var slots = (List<string>)Data("LP1.CurrentRecipeList");
+            Assert.Equal(25, slots.Count);
+            Assert.Equal(new[] { "", @"Etch\Seq1", @"Etch\Seq1", "", @"Etch\Seq1", @"Etch\Seq1", @"Etch\Seq1", "" }, slots.Take(8));
+
+            page.Pause("CJ_Local_LP1");
+            Assert.Equal("Paused", Data("LP1.LocalJobStatus"));
+            page.Resume("CJ_Local_LP1");
+            Assert.Equal("Executing", Data("LP1.LocalJobStatus"));
+            page.Stop("CJ_Local_LP1");
+            Assert.Equal("", Data("LP1.LocalJobName"));
+            Assert.Contains(_rt.Server.State.Events, e => e.Explaination != null && e.Explaination.StartsWith("LP1;WS6;CJ_Local_LP1;5;"));
+            ((IDeactivate)page).Deactivate(true);
+        }
+
+        [Fact]
+        public void FaCommandsAreSentOnlyWithWritePermission()
+        {
+            BaseApp.Instance = new BaseApp();
+            BaseApp.Instance.Initialize(true);
+            BaseApp.Instance.MenuManager.LoadMenu(RoleAccountProvider.Instance.GetMenusByRole("1", BaseApp.Instance.MenuLoader.MenuList));
+            new FAViewModel().FaRemote();
+            Assert.Equal("OnlineLocal", Data("System.ControlStatus"));
+
+            BaseApp.Instance.MenuManager.LoadMenu(RoleAccountProvider.Instance.GetMenusByRole("0", BaseApp.Instance.MenuLoader.MenuList));
+            var page = new FAViewModel();
+            page.FaRemote();
+            page.FaEnableSpooling();
+            Assert.Equal("OnlineRemote", Data("System.ControlStatus"));
+            Assert.Equal(true, Data("System.IsSpoolingEnable"));
+            page.FaLocal();
+            page.FaDisableSpooling();
+        }
+
+        [Fact]
+        public void TheSequenceDialogReturnsOnlyAFile()
+        {
+            RecipeClient.Instance.Service.SaveRecipeByPath("Sequence", @"Etch\Seq1", "<Sequence />");
+            var dialog = new SequenceDialogViewModel
+            {
+                Files = new ObservableCollection<FileNode>(RecipeSequenceTreeBuilder.GetFiles(RecipeClient.Instance.Service.GetSequenceNameList())),
+            };
+            var folder = dialog.Files.Single().Files.Single();
+
+            dialog.TreeSelectChanged(folder);
+            dialog.OK();
+            Assert.Null(dialog.DialogResult);
+
+            dialog.TreeSelectChanged(folder.Files.Single());
+            dialog.OK();
+            Assert.Equal(@"Etch\Seq1", dialog.DialogResult);
+            Assert.False(dialog.IsCancel);
+            RecipeClient.Instance.Service.DeleteFolderByPath("Sequence", "Etch");
+        }
+    }
+}
