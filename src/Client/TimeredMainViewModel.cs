@@ -42,7 +42,7 @@ namespace VirgoUI.Client
             get { return DateTime.Now.ToString("HH:mm:ss"); }
         }
 
-        public string GetUnitStatusBackground(string status)
+        public static string GetUnitStatusBackground(string status)
         {
             if (status == null) return "Black";
             status = status.Trim().ToLower();

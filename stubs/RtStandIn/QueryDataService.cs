@@ -52,10 +52,21 @@ namespace RtStandIn
             return value is bool ? "Bool" : value is int ? "Int" : value is double || value is float ? "Double" : "String";
         }
 
+        /// <summary>
+        /// A data value; "IO.name" is the value of that digital IO point, "IO32.name" of that
+        /// analog one.
+        /// </summary>
         public object GetData(string key)
         {
             lock (_state)
+            {
+                if (key.StartsWith("IO.") || key.StartsWith("IO32."))
+                {
+                    var io = _state.IoItems.FirstOrDefault(i => i.Name == key.Substring(key.IndexOf('.') + 1));
+                    return io == null ? null : key.StartsWith("IO32.") ? (object)(float)io.ShortValue : io.BoolValue;
+                }
                 return _state.Data.TryGetValue(key, out var value) ? value : null;
+            }
         }
 
         public Dictionary<string, object> PollData(IEnumerable<string> keys)

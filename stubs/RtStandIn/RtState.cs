@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using MECF.Framework.Common.CommonData;
 using MECF.Framework.Common.IOCore;
 using Torrozo.Core.Common;
 using Torrozo.Core.Common.DeviceData;
@@ -236,6 +237,22 @@ namespace RtStandIn
                         break;
                     case var thickness when thickness.EndsWith(".SetThick") || thickness.EndsWith(".SetThin"):
                         Data[thickness.Substring(0, thickness.LastIndexOf('.')) + ".WaferThicknessType"] = thickness.Substring(thickness.LastIndexOf('.') + 4);
+                        break;
+                    case "System.SetWaferSize":
+                        Data[(string)args[0] + ".WaferSize"] = args[1];
+                        break;
+                    case "EfemRobot.Pick":
+                    case "EfemRobot.Place":
+                        var arm = (string)args[3] == "Blade2" ? RobotArm.ArmB : RobotArm.ArmA;
+                        Data["EfemRobot.RobotMoveInfo"] = new RobotMoveInfo
+                        {
+                            BladeTarget = arm + "." + args[0],
+                            ArmTarget = arm,
+                            Action = operation == "EfemRobot.Pick" ? RobotAction.Pick : RobotAction.Place,
+                        };
+                        break;
+                    case "EfemRobot.Grip":
+                        Data["EfemRobot.GripState" + args[1]] = args[0];
                         break;
                     case "EFEM.BuzzerOff":
                         ((AITSignalTowerData)Data["System.SignalTower.DeviceData"]).IsBuzzerOn = false;

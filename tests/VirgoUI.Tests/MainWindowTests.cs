@@ -38,8 +38,8 @@ namespace VirgoUI.Tests
             Assert.Equal((int)MenuPermissionEnum.MP_NONE, app.GetPermission("RFCalibrationPMA"));
 
             app.MenuManager.LoadMenu(RoleAccountProvider.Instance.GetMenusByRole("0", app.MenuLoader.MenuList));
-            Assert.Equal(new[] { "Operate", "DataLog", "PMA", "PMB", "Utility" }, app.MenuManager.MenuItems.Select(m => m.MenuID));
-            Assert.All(app.MenuManager.MenuItems[3].MenuItems, m => Assert.Equal("PMB", m.System));
+            Assert.Equal(new[] { "Operate", "Platform", "DataLog", "PMA", "PMB", "Utility" }, app.MenuManager.MenuItems.Select(m => m.MenuID));
+            Assert.All(app.MenuManager.MenuItems.Single(m => m.MenuID == "PMB").MenuItems, m => Assert.Equal("PMB", m.System));
             Assert.Equal((int)MenuPermissionEnum.MP_READ_WRITE, app.GetPermission("RFCalibrationPMB"));
         }
 

@@ -22,6 +22,7 @@ namespace MECF.Framework.Common.DataCenter
     [ServiceKnownType(typeof(Torrozo.Sorter.Common.LoadportCassetteState))]
     [ServiceKnownType(typeof(Torrozo.Sorter.Common.FoupDoorState))]
     [ServiceKnownType(typeof(Torrozo.Sorter.Common.LidState))]
+    [ServiceKnownType(typeof(CommonData.RobotMoveInfo))]
     public interface IQueryDataService
     {
         [OperationContract]

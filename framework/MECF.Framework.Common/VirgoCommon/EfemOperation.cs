@@ -8,5 +8,15 @@ namespace VirgoCommon
         Home,
         Map,
         BuzzerOff,
+        Align,
+        Lift,
+        ClearError,
+        Abort,
+        Pick,
+        Place,
+        Extend,
+        Retract,
+        Mapping,
+        Grip,
     }
 }

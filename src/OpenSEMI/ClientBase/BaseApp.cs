@@ -15,6 +15,7 @@ namespace OpenSEMI.ClientBase
             MenuManager = new MenuManager();
             MenuLoader = new MenuLoader();
             StatesManager = new StatesManager();
+            UIHandler = new UIHandler();
         }
 
         public static BaseApp Instance { get; set; }
@@ -24,6 +25,7 @@ namespace OpenSEMI.ClientBase
         public MenuManager MenuManager { get; private set; }
         public MenuLoader MenuLoader { get; private set; }
         public StatesManager StatesManager { get; private set; }
+        public UIHandler UIHandler { get; private set; }
         public PageID CurrentPage { get; private set; }
 
         /// <summary>

@@ -2,7 +2,7 @@ using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using OpenSEMI.ClientBase;
 using OpenSEMI.ClientBase.IO;
-using Aitex.Core.Util;
+using Torrozo.Core.Util;
 using MECF.Framework.Common.DataCenter;
 using MECF.Framework.Common.OperationCenter;
 using MECF.Framework.Common.IOCore;

@@ -52,6 +52,11 @@ namespace VirgoUI.Client.Models.Sys
             get { return string.Empty; }
         }
 
+        protected string GetUnitStatusBackground(string status)
+        {
+            return TimeredMainViewModel.GetUnitStatusBackground(status);
+        }
+
         protected void Subscribe(string key)
         {
             lock (_keys)

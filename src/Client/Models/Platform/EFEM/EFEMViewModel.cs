@@ -3,10 +3,10 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using Aitex.Core.Common;
-using Aitex.Core.Common.DeviceData;
-using Aitex.Core.Util;
-using Aitex.Sorter.Common;
+using Torrozo.Core.Common;
+using Torrozo.Core.Common.DeviceData;
+using Torrozo.Core.Util;
+using Torrozo.Sorter.Common;
 using MECF.Framework.Common.CommonData;
 using MECF.Framework.Common.DataCenter;
 using MECF.Framework.Common.Equipment;

@@ -1,0 +1,73 @@
+using System.Linq;
+using Caliburn.Micro;
+using MECF.Framework.UI.Core.Accounts;
+using OpenSEMI.ClientBase;
+using VirgoUI.Client.Models.Common.IO;
+using VirgoUI.Client.Models.PMs;
+using Xunit;
+
+namespace VirgoUI.Tests
+{
+    [Collection("RT")]
+    public class PlatformTests
+    {
+        private readonly RtFixture _rt;
+
+        public PlatformTests(RtFixture rt)
+        {
+            _rt = rt;
+        }
+
+        private static void LogIn(string roleId)
+        {
+            BaseApp.Instance = new BaseApp();
+            BaseApp.Instance.Initialize(true);
+            BaseApp.Instance.MenuManager.LoadMenu(RoleAccountProvider.Instance.GetMenusByRole(roleId, BaseApp.Instance.MenuLoader.MenuList));
+        }
+
+        [Fact]
+        public void AnIoPageShowsItsRowsAndAnOutputComesBack()
+        {
+            LogIn("0");
+            var page = new IO2ViewModel();
+            ((IActivate)page).Activate();
+
+            Assert.Equal(new[] { "DI_EMO", "DI_DoorClosed" }, page.DIs.Select(d => d.Name));
+            Assert.Equal(new short[] { 760 }, page.AIs.Select(a => a.Value));
+            var lamp = page.DOs.Single(d => d.Name == "DO_LampGreen");
+            var before = lamp.Value;
+
+            page.SetDO(lamp);
+            page.GetIOs();
+
+            Assert.Equal(!before, lamp.Value);
+            ((IDeactivate)page).Deactivate(true);
+        }
+
+        [Fact]
+        public void AChamberIoPageWritesAnAnalogOutputOnlyWithWritePermission()
+        {
+            LogIn("1");
+            var readOnly = new PmIoViewModel { SystemName = "PMA" };
+            ((IActivate)readOnly).Activate();
+            Assert.Equal(new[] { "DI_PMA_LidClosed", "DI_PMA_WaterFlowOK" }, readOnly.DIs.Select(d => d.Name));
+            var valve = readOnly.AOs.Single();
+            valve.NewValue = 45;
+            readOnly.SetAO(valve);
+            readOnly.GetIOs();
+            Assert.Equal(0f, valve.Value);
+
+            LogIn("0");
+            var page = new PmIoViewModel { SystemName = "PMA" };
+            ((IActivate)page).Activate();
+            valve = page.AOs.Single();
+            valve.NewValue = 45;
+            page.SetAO(valve);
+            page.GetIOs();
+            Assert.Equal(45f, valve.Value);
+            Assert.Equal(760f, page.AIs.Single().Value);
+            ((IDeactivate)readOnly).Deactivate(true);
+            ((IDeactivate)page).Deactivate(true);
+        }
+    }
+}
