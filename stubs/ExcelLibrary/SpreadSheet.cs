@@ -25,6 +25,16 @@ namespace ExcelLibrary.SpreadSheet
 
     public class CellCollection
     {
+        public CellCollection()
+        {
+            ColumnWidth = new Dictionary<ushort, ushort>();
+        }
+
+        /// <summary>
+        /// The width of a column by index, in 1/256 of a character.
+        /// </summary>
+        public Dictionary<ushort, ushort> ColumnWidth { get; private set; }
+
         internal readonly SortedDictionary<int, SortedDictionary<int, Cell>> Rows = new SortedDictionary<int, SortedDictionary<int, Cell>>();
 
         public Cell this[int row, int column]
@@ -71,7 +81,11 @@ namespace ExcelLibrary.SpreadSheet
                 {
                     var sheetData = new X.SheetData(sheet.Cells.Rows.Select(row => new X.Row(row.Value.Select(c => ToCell(row.Key, c.Key, c.Value.Value))) { RowIndex = (uint)row.Key + 1 }));
                     var sheetPart = workbookPart.AddNewPart<WorksheetPart>();
-                    sheetPart.Worksheet = new X.Worksheet(sheetData);
+                    sheetPart.Worksheet = new X.Worksheet();
+                    if (sheet.Cells.ColumnWidth.Count > 0)
+                        sheetPart.Worksheet.AppendChild(new X.Columns(sheet.Cells.ColumnWidth.OrderBy(w => w.Key).Select(w =>
+                            new X.Column { Min = (uint)w.Key + 1, Max = (uint)w.Key + 1, Width = w.Value / 256.0, CustomWidth = true })));
+                    sheetPart.Worksheet.AppendChild(sheetData);
                     workbookPart.Workbook.Sheets.AppendChild(new X.Sheet { Id = workbookPart.GetIdOfPart(sheetPart), SheetId = sheetId++, Name = sheet.Name });
                 }
                 workbookPart.Workbook.Save();

@@ -19,10 +19,12 @@ namespace RtStandIn
         private const string Extension = ".rcp";
         private static readonly char[] BadChars = "/:*?\"<>|".ToCharArray();
         private readonly string _root;
+        private readonly RtState _state;
 
-        public RecipeService(string root)
+        public RecipeService(RtState state)
         {
-            _root = root;
+            _state = state;
+            _root = state.RecipeFolder;
         }
 
         private string Folder(string path, string name = null)
@@ -61,9 +63,15 @@ namespace RtStandIn
             return ReadText(File(path, recipeName));
         }
 
+        /// <summary>
+        /// The recipe that the chamber runs (its data "RecipeName") and its content; null when it
+        /// runs none.
+        /// </summary>
         public Tuple<string, string> LoadRunTimeRecipeInfoByPath(string path)
         {
-            return null;
+            lock (_state)
+                return _state.Data.TryGetValue(path.Split('\\')[0] + ".RecipeName", out var name) && !string.IsNullOrEmpty(name as string)
+                    ? Tuple.Create((string)name, LoadRecipeByPath(path, (string)name)) : null;
         }
 
         public IEnumerable<string> GetRecipesByPath(string path, bool includeUsedRecipe)
@@ -148,12 +156,12 @@ namespace RtStandIn
 
         public string GetRecipeFormatXmlByPath(string path)
         {
-            return LoadSetting(path, "RecipeFormat.xml");
+            return LoadSetting(path, "RecipeFormat");
         }
 
         public string GetRecipeTemplateByPath(string path)
         {
-            return LoadSetting(path, "RecipeTemplate.xml");
+            return LoadSetting(path, "RecipeTemplate");
         }
 
         /// <summary>
@@ -164,9 +172,14 @@ namespace RtStandIn
             return GetRecipesByPath("Sequence", false).ToList();
         }
 
-        private string LoadSetting(string path, string fileName)
+        /// <summary>
+        /// The chamber's recipe format or template, as the settings file holds it.
+        /// </summary>
+        private string LoadSetting(string path, string element)
         {
-            return ReadText(Path.Combine(Folder(path), fileName));
+            var chamber = path.Split('\\')[0];
+            var setting = _state.Settings.Elements(element).FirstOrDefault(e => (string)e.Attribute("chamber") == chamber);
+            return setting == null ? string.Empty : setting.Elements().First().ToString();
         }
 
         private static string ReadText(string file)

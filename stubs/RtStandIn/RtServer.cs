@@ -41,7 +41,7 @@ namespace RtStandIn
         {
             if (contract == typeof(IQueryDataService).FullName) return new QueryDataService(State);
             if (contract == typeof(IInvokeService).FullName) return new InvokeService(State);
-            if (contract == typeof(IRecipeService).FullName) return new RecipeService(State.RecipeFolder);
+            if (contract == typeof(IRecipeService).FullName) return new RecipeService(State);
             if (contract == typeof(IEventService).FullName) return new EventService(State);
             if (contract == typeof(IAccountService).FullName) return new AccountService(State.Settings);
             throw new ConfigurationErrorsException("no RT service for " + contract);

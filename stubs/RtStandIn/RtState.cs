@@ -258,7 +258,14 @@ namespace RtStandIn
                         ((AITSignalTowerData)Data["System.SignalTower.DeviceData"]).IsBuzzerOn = false;
                         break;
                     case "System.SetConfig":
-                        Config[(string)args[0]] = args[1];
+                        Config[(string)args[0]] = Config.TryGetValue((string)args[0], out var old) && old != null && args[1] != null
+                            ? Convert.ChangeType(args[1], old.GetType(), CultureInfo.InvariantCulture) : args[1];
+                        break;
+                    case "System.ResetIdleCleanTime":
+                        Data[args[0] + ".IdleCleanNextRunTime"] = Config[args[0] + ".IdleClean.IdleCleanTime"];
+                        break;
+                    case "System.ResetIdlePurgeTime":
+                        Data[args[0] + ".IdlePurgeNextRunTime"] = Config["System.IdlePurge.IdlePurgeTime"];
                         break;
                     case "System.SetDoValue":
                         foreach (var io in IoItems.Where(io => io.Name == (string)args[0]))

@@ -3,7 +3,7 @@
  * auto-properties raise no change notifications.
  */
 using Torrozo.Core.Common.DeviceData;
-using Caliburn.Micro.Core;
+using Caliburn.Micro;
 
 namespace VirgoUI.Client.Models.PMs
 {

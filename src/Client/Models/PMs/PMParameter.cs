@@ -1,5 +1,5 @@
 using System;
-using Caliburn.Micro.Core;
+using Caliburn.Micro;
 using System.Collections.Generic;
 
 namespace VirgoUI.Client.Models.PMs

@@ -8,11 +8,8 @@ using Torrozo.UI.RecipeEditor;
 using MECF.Framework.Common.DataCenter;
 using OpenSEMI.ClientBase;
 using VirgoUI.Client.Models.Sys;
-using VirgoUI.Commands;
 using Torrozo.Core.RT.Log;
-using Torrozo.Core.RT.RecipeCenter;
 using Torrozo.Core.RT.SCCore;
-using MECF.Framework.UI.Core;
 
 namespace VirgoUI.Client.Models.PMs
 {

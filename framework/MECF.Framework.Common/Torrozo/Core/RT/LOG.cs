@@ -27,5 +27,13 @@ namespace Torrozo.Core.RT.Log
         {
             Error(ex.ToString());
         }
+
+        /// <summary>
+        /// Logs the exception as it was seen that many frames above the call.
+        /// </summary>
+        public static void Write(Exception ex, int skipFrames)
+        {
+            Error(new StackFrame(skipFrames).GetMethod()?.Name + ": " + ex);
+        }
     }
 }
