@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using Caliburn.Micro;
 using MECF.Framework.Common.RecipeCenter;
-using MECF.Framework.UI.Core.Accounts;
 using OpenSEMI.ClientBase;
 using VirgoUI.Client.Models.Operate;
 using VirgoUI.Client.Models.Operate.FA;
@@ -69,13 +68,11 @@ namespace VirgoUI.Tests
         [Fact]
         public void FaCommandsAreSentOnlyWithWritePermission()
         {
-            BaseApp.Instance = new BaseApp();
-            BaseApp.Instance.Initialize(true);
-            BaseApp.Instance.MenuManager.LoadMenu(RoleAccountProvider.Instance.GetMenusByRole("1", BaseApp.Instance.MenuLoader.MenuList));
+            RtFixture.LogIn("1");
             new FAViewModel().FaRemote();
             Assert.Equal("OnlineLocal", Data("System.ControlStatus"));
 
-            BaseApp.Instance.MenuManager.LoadMenu(RoleAccountProvider.Instance.GetMenusByRole("0", BaseApp.Instance.MenuLoader.MenuList));
+            RtFixture.LogIn("0");
             var page = new FAViewModel();
             page.FaRemote();
             page.FaEnableSpooling();

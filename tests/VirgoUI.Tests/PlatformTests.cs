@@ -1,7 +1,5 @@
 using System.Linq;
 using Caliburn.Micro;
-using MECF.Framework.UI.Core.Accounts;
-using OpenSEMI.ClientBase;
 using VirgoUI.Client.Models.Common.IO;
 using VirgoUI.Client.Models.PMs;
 using Xunit;
@@ -18,17 +16,10 @@ namespace VirgoUI.Tests
             _rt = rt;
         }
 
-        private static void LogIn(string roleId)
-        {
-            BaseApp.Instance = new BaseApp();
-            BaseApp.Instance.Initialize(true);
-            BaseApp.Instance.MenuManager.LoadMenu(RoleAccountProvider.Instance.GetMenusByRole(roleId, BaseApp.Instance.MenuLoader.MenuList));
-        }
-
         [Fact]
         public void AnIoPageShowsItsRowsAndAnOutputComesBack()
         {
-            LogIn("0");
+            RtFixture.LogIn("0");
             var page = new IO2ViewModel();
             ((IActivate)page).Activate();
 
@@ -47,7 +38,7 @@ namespace VirgoUI.Tests
         [Fact]
         public void AChamberIoPageWritesAnAnalogOutputOnlyWithWritePermission()
         {
-            LogIn("1");
+            RtFixture.LogIn("1");
             var readOnly = new PmIoViewModel { SystemName = "PMA" };
             ((IActivate)readOnly).Activate();
             Assert.Equal(new[] { "DI_PMA_LidClosed", "DI_PMA_WaterFlowOK" }, readOnly.DIs.Select(d => d.Name));
@@ -57,7 +48,7 @@ namespace VirgoUI.Tests
             readOnly.GetIOs();
             Assert.Equal(0f, valve.Value);
 
-            LogIn("0");
+            RtFixture.LogIn("0");
             var page = new PmIoViewModel { SystemName = "PMA" };
             ((IActivate)page).Activate();
             valve = page.AOs.Single();

@@ -1,8 +1,6 @@
 using System.Linq;
 using System.Threading;
 using Caliburn.Micro;
-using MECF.Framework.UI.Core.Accounts;
-using OpenSEMI.ClientBase;
 using Torrozo.UI.RecipeEditor;
 using VirgoUI.Client.Models.PMs;
 using VirgoUI.Client.Models.Recipe;
@@ -50,9 +48,7 @@ namespace VirgoUI.Tests
         [Fact]
         public void CleanSettingsAreReadAndWrittenPerChamber()
         {
-            BaseApp.Instance = new BaseApp();
-            BaseApp.Instance.Initialize(true);
-            BaseApp.Instance.MenuManager.LoadMenu(RoleAccountProvider.Instance.GetMenusByRole("0", BaseApp.Instance.MenuLoader.MenuList));
+            RtFixture.LogIn("0");
             var page = new PMCleanViewModel { SystemName = "PMB", Permission = 3 };
             ((IActivate)page).Activate();
             Assert.Equal(60, page.CleanDataPM.IdleCleanIdleTimeSetPoint);

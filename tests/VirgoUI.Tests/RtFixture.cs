@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using MECF.Framework.UI.Core.Accounts;
+using OpenSEMI.ClientBase;
 using RtStandIn;
 using Xunit;
 
@@ -16,6 +18,16 @@ namespace VirgoUI.Tests
         {
             var recipes = Path.Combine(Path.GetTempPath(), "VirgoUI.Tests.Recipes." + Guid.NewGuid().ToString("N"));
             Server = RtServer.Start(AppDomain.CurrentDomain.BaseDirectory, recipes);
+        }
+
+        /// <summary>
+        /// Makes the client application with the menus of that role, as a login does.
+        /// </summary>
+        public static void LogIn(string roleId)
+        {
+            BaseApp.Instance = new BaseApp();
+            BaseApp.Instance.Initialize(true);
+            BaseApp.Instance.MenuManager.LoadMenu(RoleAccountProvider.Instance.GetMenusByRole(roleId, BaseApp.Instance.MenuLoader.MenuList));
         }
 
         public void Dispose()

@@ -1,6 +1,5 @@
 using System.Linq;
 using Caliburn.Micro;
-using MECF.Framework.UI.Core.Accounts;
 using OpenSEMI.ClientBase;
 using VirgoUI.Client.Models.Utility.AccountPage;
 using VirgoUI.Client.Models.Utility.EndPoint;
@@ -18,13 +17,6 @@ namespace VirgoUI.Tests
         public UtilityTests(RtFixture rt)
         {
             _rt = rt;
-        }
-
-        private static void LogIn(string roleId)
-        {
-            BaseApp.Instance = new BaseApp();
-            BaseApp.Instance.Initialize(true);
-            BaseApp.Instance.MenuManager.LoadMenu(RoleAccountProvider.Instance.GetMenusByRole(roleId, BaseApp.Instance.MenuLoader.MenuList));
         }
 
         [Fact]
@@ -45,7 +37,7 @@ namespace VirgoUI.Tests
         [Fact]
         public void ARoleShowsItsLogoutAndMenuPermissions()
         {
-            LogIn("0");
+            RtFixture.LogIn("0");
             var page = new RoleViewModel();
             ((IActivate)page).Activate();
             Assert.Equal("Manager", page.textBox1);
@@ -64,7 +56,7 @@ namespace VirgoUI.Tests
         {
             const string key = "System.EndPoint.EndPointDefaultValue";
             var stored = (string)_rt.Server.State.Config[key];
-            LogIn("1");
+            RtFixture.LogIn("1");
             var readOnly = new EndPointViewModel { SystemName = "PMA" };
             ((IActivate)readOnly).Activate();
             Assert.Equal(15, readOnly.AlgorithmTypes.Count);
@@ -73,7 +65,7 @@ namespace VirgoUI.Tests
             readOnly.SaveCommand.Execute(null);
             Assert.Equal(stored, _rt.Server.State.Config[key]);
 
-            LogIn("0");
+            RtFixture.LogIn("0");
             var page = new EndPointViewModel { SystemName = "PMA" };
             ((IActivate)page).Activate();
             page.ConfigItem.Threshold = "2.5";
