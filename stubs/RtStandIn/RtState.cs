@@ -84,6 +84,11 @@ namespace RtStandIn
             }
         }
 
+        private WaferInfo[] Wafers(object module)
+        {
+            return (WaferInfo[])Data[module + ".ModuleWaferList"];
+        }
+
         private static readonly Dictionary<string, Tuple<string, object>> FaCommands = new Dictionary<string, Tuple<string, object>>
         {
             { "FAEnable", Tuple.Create<string, object>("System.CommunicationStatus", "EnabledCommunicating") },
@@ -237,6 +242,16 @@ namespace RtStandIn
                         break;
                     case var thickness when thickness.EndsWith(".SetThick") || thickness.EndsWith(".SetThin"):
                         Data[thickness.Substring(0, thickness.LastIndexOf('.')) + ".WaferThicknessType"] = thickness.Substring(thickness.LastIndexOf('.') + 4);
+                        break;
+                    case "System.CreateWafer":
+                        Wafers(args[0])[Convert.ToInt32(args[1])] = new WaferInfo { WaferID = args[0] + "." + (Convert.ToInt32(args[1]) + 1), WaferOrigin = args[0] + "." + (Convert.ToInt32(args[1]) + 1), Status = WaferStatus.Idle };
+                        break;
+                    case "System.DeleteWafer":
+                        Wafers(args[0])[Convert.ToInt32(args[1])] = new WaferInfo();
+                        break;
+                    case "System.MoveWafer":
+                        Wafers(args[2])[Convert.ToInt32(args[3])] = Wafers(args[0])[Convert.ToInt32(args[1])];
+                        Wafers(args[0])[Convert.ToInt32(args[1])] = new WaferInfo();
                         break;
                     case "System.SetWaferSize":
                         Data[(string)args[0] + ".WaferSize"] = args[1];
