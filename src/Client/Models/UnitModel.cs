@@ -7,8 +7,8 @@
 namespace VirgoUI.Client.Models
 {
     using System.Windows;
-        using System.Windows.Input;
-        using OpenSEMI.Ctrlib.Controls;
+    using System.Windows.Input;
+    using OpenSEMI.Ctrlib.Controls;
     using OpenSEMI.ClientBase;
 
     public class UnitModel : OpenSEMI.ClientBase.BaseModel

@@ -19,8 +19,8 @@ namespace VirgoUI.Client.Controls.Parts
     using System.Windows.Controls;
     using System.Windows.Input;
     using System.Windows.Media;
-        using Bolt.Toolkit.Wpf.Data;
-        using print = System.Console;
+    using Bolt.Toolkit.Wpf.Data;
+    using print = System.Console;
     using VirgoUI.Controls.Common;
 
 
