@@ -4,18 +4,20 @@ using System.Linq;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Configuration;
+using System.Threading;
 using Torrozo.Core.Util;
 
 namespace Torrozo.Core.WCF
 {
     /// <summary>
     /// A client of one RT service: Service is a channel to the endpoint of that name in the
-    /// program's config, made anew when the last one has faulted.
+    /// program's config, made anew when the last one has faulted. Each thread has its own
+    /// channel: Mono's NetTcp channel mixes up the replies of calls made at once.
     /// </summary>
     public class RtClient<TClient, TService> : Singleton<TClient> where TClient : class, new()
     {
         private readonly ChannelFactory<TService> _factory;
-        private TService _service;
+        private readonly ThreadLocal<TService> _service = new ThreadLocal<TService>();
 
         protected RtClient(string endpointName)
         {
@@ -28,12 +30,10 @@ namespace Torrozo.Core.WCF
         {
             get
             {
-                lock (_factory)
-                {
-                    if (_service == null || ((ICommunicationObject)_service).State == CommunicationState.Faulted)
-                        _service = _factory.CreateChannel();
-                    return _service;
-                }
+                if (_service.Value == null || ((ICommunicationObject)_service.Value).State == CommunicationState.Faulted)
+                    lock (_factory)
+                        _service.Value = _factory.CreateChannel();
+                return _service.Value;
             }
         }
     }
