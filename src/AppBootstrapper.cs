@@ -29,6 +29,7 @@ namespace VirgoUI
         protected override void OnUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
         {
             LOG.Error(e.Exception.Message, e.Exception);
+            e.Handled = true;
         }
     }
 }

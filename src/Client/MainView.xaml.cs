@@ -1,4 +1,5 @@
 using System.Windows;
+using System.Windows.Data;
 
 namespace VirgoUI.Client
 {
@@ -7,6 +8,12 @@ namespace VirgoUI.Client
         public MainView()
         {
             InitializeComponent();
+            // the view model's poll thread fills StatData: let the grid take its changes from there
+            DataContextChanged += (s, e) =>
+            {
+                if (e.NewValue is TimeredMainViewModel model)
+                    BindingOperations.EnableCollectionSynchronization(model.StatData, model.StatData);
+            };
         }
     }
 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using MECF.Framework.Common.OperationCenter;
 using MECF.Framework.UI.Core.Accounts;
 using OpenSEMI.ClientBase;
@@ -47,19 +46,32 @@ namespace VirgoUI.Tests
         public void OperationsComeBackAsEvents()
         {
             var events = new List<EventItem>();
+            InvokeClient.Instance.Service.DoOperation("System.Stats.Alarm", "PMB.ProcessedWaferCount");
             EventClient.Instance.OnEvent += e => { lock (events) events.Add(e); };
             EventClient.Instance.Start();
 
             InvokeClient.Instance.Service.DoOperation("System.Reset");
             InvokeClient.Instance.Service.DoOperation("System.Stats.Alarm", "PMA.ProcessedWaferCount");
 
-            for (var i = 0; i < 50 && !events.Any(e => e.Description.StartsWith("System.Stats.Alarm")); i++)
-                Thread.Sleep(100);
+            RtFixture.WaitFor(() => { lock (events) return events.Any(e => e.Description.StartsWith("System.Stats.Alarm")); }, "the events");
             lock (events)
             {
                 Assert.Contains(events, e => e.Description == "System.Reset()" && e.Type == EventType.Log && e.Level == EventLevel.Info);
                 Assert.Contains(events, e => e.Description == "System.Stats.Alarm(PMA.ProcessedWaferCount)" && e.Level == EventLevel.Critical);
+                Assert.DoesNotContain(events, e => e.Description == "System.Stats.Alarm(PMB.ProcessedWaferCount)");
             }
+        }
+
+        [Fact]
+        public void CancellingTheLogoutDialogKeepsTheUserLoggedIn()
+        {
+            BaseApp.Instance = new BaseApp { UserMode = UserMode.Normal };
+            var dialog = new LogoffViewModel();
+            Assert.Equal(UserMode.Normal, dialog.DialogResult);
+
+            dialog.Cancel();
+            Assert.True(dialog.IsCancel);
+            Assert.Equal(UserMode.Normal, dialog.DialogResult);
         }
     }
 }

@@ -30,6 +30,16 @@ namespace VirgoUI.Tests
             BaseApp.Instance.MenuManager.LoadMenu(RoleAccountProvider.Instance.GetMenusByRole(roleId, BaseApp.Instance.MenuLoader.MenuList));
         }
 
+        /// <summary>
+        /// Waits for what the RT or a page's poll brings, long enough for a loaded machine.
+        /// </summary>
+        public static void WaitFor(Func<bool> condition, string what)
+        {
+            for (var i = 0; i < 300 && !condition(); i++)
+                System.Threading.Thread.Sleep(100);
+            Assert.True(condition(), what + " did not come within 30 s");
+        }
+
         public void Dispose()
         {
             Server.Close();

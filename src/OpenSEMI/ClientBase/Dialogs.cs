@@ -38,7 +38,7 @@ namespace OpenSEMI.ClientBase
         public LogoffViewModel()
         {
             DisplayName = "Logout";
-            DialogResult = UserMode.None;
+            DialogResult = BaseApp.Instance.UserMode;
         }
 
         public void Logoff()
@@ -59,7 +59,7 @@ namespace OpenSEMI.ClientBase
         public void Cancel()
         {
             IsCancel = true;
-            Close(UserMode.None);
+            Close(BaseApp.Instance.UserMode);
         }
 
         private void Close(UserMode mode)

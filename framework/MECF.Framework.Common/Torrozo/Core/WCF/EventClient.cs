@@ -17,8 +17,8 @@ namespace Torrozo.Core.WCF
     }
 
     /// <summary>
-    /// Hands on each event of the RT, fetched every half second once started; when the RT
-    /// cannot be reached it tells so once and stops.
+    /// Hands on each event that the RT raises after the start, fetched every half second; when the
+    /// RT cannot be reached it tells so once and stops.
     /// </summary>
     public class EventClient : RtClient<EventClient, IEventService>
     {
@@ -36,7 +36,12 @@ namespace Torrozo.Core.WCF
         public void Start()
         {
             if (_job == null)
+            {
+                var held = Service.GetEvents(_lastId);
+                if (held.Count > 0)
+                    _lastId = held[held.Count - 1].Id;
                 _job = new PeriodicJob(500, Poll, "EventClient", true, true);
+            }
         }
 
         private bool Poll()
