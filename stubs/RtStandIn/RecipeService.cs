@@ -11,7 +11,7 @@ namespace RtStandIn
 {
     /// <summary>
     /// Keeps each recipe as a file "name.rcp" in a folder per path below the recipe folder; the
-    /// backslashes of a path or name separate folders.
+    /// backslashes of a path or name separate folders; those that lead a name stand for the path's root.
     /// </summary>
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple)]
     public class RecipeService : IRecipeService
@@ -29,7 +29,7 @@ namespace RtStandIn
 
         private string Folder(string path, string name = null)
         {
-            var parts = (path + (string.IsNullOrEmpty(name) ? "" : "\\" + name)).Split('\\');
+            var parts = (path + (string.IsNullOrEmpty(name) ? "" : "\\" + name.TrimStart('\\'))).Split('\\');
             if (parts.Any(p => p.Length == 0 || p == "." || p == ".." || p.IndexOfAny(BadChars) >= 0))
                 throw new ArgumentException("bad recipe name: " + name);
             return Path.Combine(new[] { _root }.Concat(parts).ToArray());

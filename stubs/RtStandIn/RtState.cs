@@ -105,7 +105,7 @@ namespace RtStandIn
 
         /// <summary>
         /// A local job of a load port: its name, lot, status and the sequence of each slot are
-        /// the load port's data; a stopped job completes and tells so.
+        /// the load port's data; a stopped job completes, tells so and leaves the load port's JobDone set.
         /// </summary>
         private bool ApplyJob(string operation, object[] args)
         {
@@ -117,6 +117,7 @@ namespace RtStandIn
                 Data[module + ".LocalJobStatus"] = (bool)args[3] ? "Executing" : "WaitingForStart";
                 Data[module + ".CurrentRecipeList"] = ((string)args[2]).Split(';').ToList();
                 Data[module + ".JobStartTime"] = DateTime.Now;
+                Data[module + ".JobDone"] = false;
                 return true;
             }
             if (!operation.StartsWith("System.") || !operation.EndsWith("Job") || args.Length == 0 || !_jobs.TryGetValue((string)args[0], out var lp))
@@ -132,8 +133,11 @@ namespace RtStandIn
                     break;
                 default:
                     if (operation == "System.StopJob")
+                    {
                         AddEvent(EventType.Message, EventLevel.Complete, "Lot completed", string.Join(";", lp, Data.TryGetValue(lp + ".WaferSize", out var size) ? size : "", args[0],
                             ((List<string>)Data[lp + ".CurrentRecipeList"]).Count(n => n.Length > 0), Data[lp + ".JobStartTime"], DateTime.Now));
+                        Data[lp + ".JobDone"] = true;
+                    }
                     _jobs.Remove((string)args[0]);
                     Data[lp + ".LocalJobName"] = Data[lp + ".LocalJobStatus"] = "";
                     break;

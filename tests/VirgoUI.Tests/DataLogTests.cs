@@ -4,8 +4,11 @@ using System.Linq;
 using Caliburn.Micro;
 using MECF.Framework.Common.CommonData;
 using MECF.Framework.Common.OperationCenter;
+using Torrozo.Core.Util;
+using Virgo_D.UI.Config;
 using VirgoUI.Client.Models.DataLog.Event;
 using VirgoUI.Client.Models.DataLog.WaferHistory;
+using VirgoUI.Client.Models.History.ProcessHistory;
 using VirgoUI.Client.Models.History.Statistics;
 using Xunit;
 
@@ -64,6 +67,17 @@ namespace VirgoUI.Tests
 
             page.Query(begin.AddDays(-2), begin.AddDays(-1));
             Assert.DoesNotContain(page.dataGrid1, e => e.Description == "PMA.Abort()" && e.OccuringTime >= begin);
+        }
+
+        [Fact]
+        public void SelectDataListsBiasRfItemsOnlyForAChamberWithBiasRf()
+        {
+            Singleton<SystemConfigManager>.Instance.Initialize();
+            var dialog = new SelectDataViewModel();
+            ((IActivate)dialog).Activate();
+
+            Assert.Contains(dialog.Parameters.Single(p => p.Name == "PMA").ChildNodes, n => n.Name == "PMA.BiasRF.ForwardPower");
+            Assert.DoesNotContain(dialog.Parameters.Single(p => p.Name == "PMB").ChildNodes, n => n.Name.StartsWith("PMB.BiasRF"));
         }
     }
 }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Threading;
 using Caliburn.Micro;
 using MECF.Framework.Common.RecipeCenter;
 using OpenSEMI.ClientBase;
@@ -34,10 +33,12 @@ namespace VirgoUI.Tests
         {
             BaseApp.Instance = new BaseApp();
             var page = new OverViewModel();
+            var polls = 0;
+            page.PropertyChanged += (s, e) => { if (e.PropertyName == "PMALabel") polls++; };
             ((IActivate)page).Activate();
             var lp1 = page.LP1WaferAssociation;
-            for (var i = 0; i < 50 && lp1.ModuleData.WaferManager.Wafers.Count < 25; i++)
-                Thread.Sleep(100);
+            // the first poll, which clears the lot box, is over once the second one has begun
+            RtFixture.WaitFor(() => polls >= 2, "the overview's poll");
 
             lp1.SequenceName = @"Etch\Seq1";
             lp1.SlotFrom = 2;
@@ -49,6 +50,7 @@ namespace VirgoUI.Tests
             page.CreateJob(lp1);
 
             Assert.Equal("CJ_Local_LP1", lp1.LotId);
+            Assert.True(lp1.LotIdSaved);
             Assert.Equal("CJ_Local_LP1", Data("LP1.LocalJobName"));
             Assert.Equal("Executing", Data("LP1.LocalJobStatus"));
             var slots = (List<string>)Data("LP1.CurrentRecipeList");
@@ -59,8 +61,11 @@ namespace VirgoUI.Tests
             Assert.Equal("Paused", Data("LP1.LocalJobStatus"));
             page.Resume("CJ_Local_LP1");
             Assert.Equal("Executing", Data("LP1.LocalJobStatus"));
+            RtFixture.WaitFor(() => lp1.JobID == "CJ_Local_LP1", "the job on the overview");
             page.Stop("CJ_Local_LP1");
             Assert.Equal("", Data("LP1.LocalJobName"));
+            Assert.Equal(true, Data("LP1.JobDone"));
+            RtFixture.WaitFor(() => lp1.LotId == "" && !lp1.LotIdSaved, "a free lot box after the job");
             Assert.Contains(_rt.Server.State.Events, e => e.Explaination != null && e.Explaination.StartsWith("LP1;WS6;CJ_Local_LP1;5;"));
             ((IDeactivate)page).Deactivate(true);
         }

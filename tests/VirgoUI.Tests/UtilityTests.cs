@@ -93,9 +93,12 @@ namespace VirgoUI.Tests
             Assert.Equal(DataType.Double, maxPower.Type);
             Assert.Equal("PMB.Rf.CurrentRFMaxPower", maxPower.Path);
 
+            var old = _rt.Server.State.Config["PMB.Rf.CurrentRFMaxPower"];
             maxPower.Value = "1800.5";
             page.SetValue(maxPower);
             Assert.Equal(1800.5, _rt.Server.State.Config["PMB.Rf.CurrentRFMaxPower"]);
+            lock (_rt.Server.State)
+                _rt.Server.State.Config["PMB.Rf.CurrentRFMaxPower"] = old;
         }
     }
 }

@@ -22,6 +22,9 @@ namespace OpenSEMI.ClientBase
     public class WaferInfo : PropertyChangedBase
     {
         private string _sequenceName = string.Empty;
+        private string _waferId;
+        private string _sourceName;
+        private int _waferStatus;
 
         /// <summary>
         /// The sequence chosen for the wafer's job.
@@ -35,8 +38,23 @@ namespace OpenSEMI.ClientBase
         public string ModuleID { get; set; }
         public int SlotID { get; set; }
         public int SlotIndex { get; set; }
-        public string WaferID { get; set; }
-        public string SourceName { get; set; }
-        public int WaferStatus { get; set; }
+
+        public string WaferID
+        {
+            get { return _waferId; }
+            set { _waferId = value; NotifyOfPropertyChange("WaferID"); }
+        }
+
+        public string SourceName
+        {
+            get { return _sourceName; }
+            set { _sourceName = value; NotifyOfPropertyChange("SourceName"); }
+        }
+
+        public int WaferStatus
+        {
+            get { return _waferStatus; }
+            set { _waferStatus = value; NotifyOfPropertyChange("WaferStatus"); }
+        }
     }
 }

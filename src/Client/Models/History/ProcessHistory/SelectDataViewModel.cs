@@ -11,7 +11,7 @@ namespace VirgoUI.Client.Models.History.ProcessHistory
 {
     /// <summary>
     /// The dialog that chooses recipe runs and data items to draw: it lists the latest runs and
-    /// the data items of each chamber; OK hands the checked ones on.
+    /// the data items of each chamber (with bias RF items where it has bias RF); OK hands the checked ones on.
     /// </summary>
     public class SelectDataViewModel : Screen
     {
@@ -51,7 +51,8 @@ namespace VirgoUI.Client.Models.History.ProcessHistory
             foreach (var chamber in chambers)
             {
                 var node = new ParameterNode { Name = chamber, ChildNodes = new ObservableCollection<ParameterNode>() };
-                foreach (var item in Singleton<SystemConfigManager>.Instance.GetMonitorDataList("B"))
+                var module = (bool)QueryDataClient.Instance.Service.GetConfig(chamber + ".BiasRf.EnableBiasRF") ? "B" : "A";
+                foreach (var item in Singleton<SystemConfigManager>.Instance.GetMonitorDataList(module))
                     node.ChildNodes.Add(new ParameterNode { Name = chamber + "." + item.Item1, ParentNode = node });
                 Parameters.Add(node);
             }

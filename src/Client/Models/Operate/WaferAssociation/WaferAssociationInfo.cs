@@ -33,14 +33,23 @@ namespace VirgoUI.Client.Models.Operate.WaferAssociation
             set { _jobStatus = value; NotifyOfPropertyChange("JobStatus"); }
         }
 
+        /// <summary>
+        /// Cleared when the job ends, which frees the lot ID for the next job.
+        /// </summary>
         public string LotId
         {
             get { return _lotId; }
-            set { _lotId = value; NotifyOfPropertyChange("LotId"); }
+            set
+            {
+                _lotId = value;
+                NotifyOfPropertyChange("LotId");
+                if (string.IsNullOrEmpty(value))
+                    LotIdSaved = false;
+            }
         }
 
         /// <summary>
-        /// Whether the lot ID has been given to a job.
+        /// Whether the lot ID has been given to a job that has not ended.
         /// </summary>
         public bool LotIdSaved
         {
