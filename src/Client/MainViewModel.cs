@@ -424,7 +424,7 @@ namespace VirgoUI.Client
                     WarnEventLogList.Add(obj);
             });
 
-            if (WarnEventLogList.Count() > 1)
+            if (WarnEventLogList.Count() > 0)
                 IsAlarmListOpen = true;
         }
 

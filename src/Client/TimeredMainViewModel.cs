@@ -314,6 +314,7 @@ namespace VirgoUI.Client
                 var p = (FieldInfo)property;
                 var attribute = property.GetCustomAttributes(false).First(_isSubscriptionAttribute) as SubscriptionAttribute;
                 var val = attribute.ModuleKey;
+                val = module == null ? val : $"{module}.{val}";
                 if (_subscribedKeys.Contains(val) && data.ContainsKey(val))
                 {
                     try

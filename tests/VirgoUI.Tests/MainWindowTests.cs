@@ -62,6 +62,28 @@ namespace VirgoUI.Tests
             }
         }
 
+        private class Chamber
+        {
+            [Torrozo.Core.Util.Subscription("Pressure")]
+            public double Pressure;
+        }
+
+        private class ChamberWindow : VirgoUI.Client.TimeredMainViewModel
+        {
+            public ChamberWindow()
+            {
+                Subscribe("PMA.Pressure");
+            }
+        }
+
+        [Fact]
+        public void AModuleFieldIsReadUnderTheModuleName()
+        {
+            var chamber = new Chamber();
+            new ChamberWindow().UpdateSubscribe(new Dictionary<string, object> { { "PMA.Pressure", 12.5 } }, chamber, "PMA");
+            Assert.Equal(12.5, chamber.Pressure);
+        }
+
         [Fact]
         public void CancellingTheLogoutDialogKeepsTheUserLoggedIn()
         {

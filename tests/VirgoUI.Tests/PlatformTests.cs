@@ -36,7 +36,7 @@ namespace VirgoUI.Tests
         }
 
         [Fact]
-        public void AChamberIoPageWritesAnAnalogOutputOnlyWithWritePermission()
+        public void AChamberIoPageWritesItsOutputsOnlyWithWritePermission()
         {
             RtFixture.LogIn("1");
             var readOnly = new PmIoViewModel { SystemName = "PMA" };
@@ -45,8 +45,11 @@ namespace VirgoUI.Tests
             var valve = readOnly.AOs.Single();
             valve.NewValue = 45;
             readOnly.SetAO(valve);
+            var vent = readOnly.DOs.Single(d => d.Name == "DO_PMA_VentValve");
+            readOnly.SetDO(vent);
             readOnly.GetIOs();
             Assert.Equal(0f, valve.Value);
+            Assert.False(vent.Value);
 
             RtFixture.LogIn("0");
             var page = new PmIoViewModel { SystemName = "PMA" };
@@ -54,8 +57,11 @@ namespace VirgoUI.Tests
             valve = page.AOs.Single();
             valve.NewValue = 45;
             page.SetAO(valve);
+            vent = page.DOs.Single(d => d.Name == "DO_PMA_VentValve");
+            page.SetDO(vent);
             page.GetIOs();
             Assert.Equal(45f, valve.Value);
+            Assert.True(vent.Value);
             Assert.Equal(760f, page.AIs.Single().Value);
             ((IDeactivate)readOnly).Deactivate(true);
             ((IDeactivate)page).Deactivate(true);

@@ -45,13 +45,13 @@ namespace VirgoUI.Tests
             var di = IO1Provider.Instance.GetIOData<bool>("PLC1.DIList");
             var ai = IO1Provider.Instance.GetIOData<short>("PLC1.AIList");
 
-            Assert.Equal(new[] { "DI_DoorClosed", "DI_EMO" }, di.Keys.OrderBy(k => k));
-            Assert.Equal(new[] { "AI_Pressure" }, ai.Keys);
-            Assert.Equal(760, ai["AI_Pressure"]);
+            Assert.Equal(new[] { "DI_EfemDoorClosed", "DI_FfuAlarm" }, di.Keys.OrderBy(k => k));
+            Assert.Equal(new[] { "AI_EfemPressure" }, ai.Keys);
+            Assert.Equal(5, ai["AI_EfemPressure"]);
 
-            var before = IO1Provider.Instance.GetIOData<bool>("PLC1.DOList")["DO_LampRed"];
-            IO1Provider.Instance.SetDO("DO_LampRed", !before);
-            Assert.Equal(!before, IO1Provider.Instance.GetIOData<bool>("PLC1.DOList")["DO_LampRed"]);
+            var before = IO1Provider.Instance.GetIOData<bool>("PLC1.DOList")["DO_FfuOn"];
+            IO1Provider.Instance.SetDO("DO_FfuOn", !before);
+            Assert.Equal(!before, IO1Provider.Instance.GetIOData<bool>("PLC1.DOList")["DO_FfuOn"]);
         }
     }
 }

@@ -50,7 +50,11 @@ namespace VirgoUI.Tests
         {
             RtFixture.LogIn("0");
             var page = new PMCleanViewModel { SystemName = "PMB", Permission = 3 };
+            var announced = new System.Collections.Generic.List<string>();
+            page.CleanDataPM.PropertyChanged += (s, e) => { lock (announced) announced.Add(e.PropertyName); };
             ((IActivate)page).Activate();
+            lock (announced)
+                Assert.Contains(announced, n => n == "" || n == "IdleCleanIdleTimeSetPoint");
             Assert.Equal(60, page.CleanDataPM.IdleCleanIdleTimeSetPoint);
             Assert.Equal(120, page.CleanDataPM.PreJobIdleTimeSetPoint);
             Assert.False(page.IsReadOnly);

@@ -37,7 +37,7 @@ namespace VirgoUI.Client.Controls.Parts
         protected int moveTime = 300;
 
         public static readonly DependencyProperty RotateAngleProperty =
-            DependencyProperty.Register("RotateAngel", typeof(int), typeof(SingleArmRobot), new PropertyMetadata(0));
+            DependencyProperty.Register("RotateAngle", typeof(int), typeof(SingleArmRobot), new PropertyMetadata(0));
 
         /// <summary>
         /// Key into StationPosition for where the arm now is. MoveRobot retracts using this

@@ -673,7 +673,7 @@ namespace VirgoUI.Client.Models.Operate
         {
             get
             {
-                return (LP1CycleSetPoint > 0 && LP1CycledCount > LP1CycleSetPoint) ?
+                return (LP1CycleSetPoint > 0 && LP1CycledCount < LP1CycleSetPoint) ?
                     string.Format("{0}/{1}", LP1CycledCount + 1, LP1CycleSetPoint) :
                     string.Format("{0}/{1}", LP1CycledCount, LP1CycleSetPoint);
             }
@@ -683,7 +683,7 @@ namespace VirgoUI.Client.Models.Operate
         {
             get
             {
-                return (LP2CycleSetPoint > 0 && LP2CycledCount > LP2CycleSetPoint) ?
+                return (LP2CycleSetPoint > 0 && LP2CycledCount < LP2CycleSetPoint) ?
                     string.Format("{0}/{1}", LP2CycledCount + 1, LP2CycleSetPoint) :
                     string.Format("{0}/{1}", LP2CycledCount, LP2CycleSetPoint);
             }

@@ -108,6 +108,8 @@ namespace VirgoUI.Client.Models.PMs
 
         public void SetDO(IOItem<bool> doItem)
         {
+            if (MenuPermission != 3)
+                return;
             Singleton<InvokeClient>.Instance.Service.DoOperation("System.SetDoValue", doItem.Name, !doItem.Value);
         }
 

@@ -468,7 +468,7 @@ namespace VirgoUI.Client.Models.PMs
         {
             var SaveFile = new SaveFileDialog();
             SaveFile.DefaultExt = ".xlsx";
-            SaveFile.FileName = "RFCalibration" + DateTime.Now.ToString("yyyyMMddhhmmss");
+            SaveFile.FileName = "RFCalibration" + DateTime.Now.ToString("yyyyMMddHHmmss");
             SaveFile.Filter = "Excel数据表格文件(*.xlsx)|*.xlsx";
             var dialogResult = SaveFile.ShowDialog();
             var filename = SaveFile.FileName;
@@ -545,6 +545,7 @@ namespace VirgoUI.Client.Models.PMs
             IsNextEnable = false;
             IsSaveEnable = true;
             RenderableSeries = new ObservableCollection<IRenderableSeries>();
+            NotifyOfPropertyChange("RenderableSeries");
             var item = new ChartDataLine(CurrentSelection.DisplayName + " ForwardPowerMeter/SetPoint", CurrentSelection.DisplayName + " ForwardPowerMeter/SetPoint", Color.FromRgb(System.Drawing.Color.Red.R, System.Drawing.Color.Red.G, System.Drawing.Color.Red.B));
             var item1 = new ChartDataLine(CurrentSelection.DisplayName + " SetPoint/SetPoint", CurrentSelection.DisplayName + " SetPoint/SetPoint", Color.FromRgb(System.Drawing.Color.Blue.R, System.Drawing.Color.Blue.G, System.Drawing.Color.Blue.B));
             for (int i = 0; i < TableData.Count; i++)
@@ -591,7 +592,7 @@ namespace VirgoUI.Client.Models.PMs
 
         private void UpdateForwardPower(NotifiableCalibrationTableItem tableItem)
         {
-            var data = TableData.FirstOrDefault(x => x.SetPoint == tableItem.SetPoint);
+            var data = TableData.FirstOrDefault(x => x == tableItem);
             if (data != null)
                 data.ForwardPowerUI = GetRFbyDisplayName(tableItem.DisplayName).ForwardPower;
         }

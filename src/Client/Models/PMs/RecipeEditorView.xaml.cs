@@ -155,7 +155,7 @@ namespace VirgoUI.Client.Models.PMs
             this.UpdateCleanRecipeFileList();
 
             this.Name = "recipeEditor";
-            _permission = ViewPermission.ReadWrite;
+            _permission = MenuPermission == 3 ? ViewPermission.ReadWrite : ViewPermission.ReadOnly;
             switch (_permission)
             {
                 case ViewPermission.ReadOnly:
@@ -223,7 +223,7 @@ namespace VirgoUI.Client.Models.PMs
             catch (Exception exception)
             {
                 Torrozo.Core.RT.Log.LOG.Write(exception);
-                MessageBox.Show(string.Format(Application.Current.Resources["GlobalLableTitleRecipeEditor"].ToString(), exception.Message), Application.Current.Resources["GlobalLableTitleRecipeEditor"].ToString(),
+                MessageBox.Show(exception.Message, Application.Current.Resources["GlobalLableTitleRecipeEditor"].ToString(),
                     MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
@@ -1093,8 +1093,6 @@ namespace VirgoUI.Client.Models.PMs
 
             string fileName = saveFileDlg.FileName;
 
-            // Set current recipe name
-            _viewModel.CurrentRecipeName = recipeName;
             string xmlRecipeData = "";
             string recipe = "";
             if (Rcptype.SelectedItem.ToString() == "System.Windows.Controls.TabItem Header:Process Content:")
@@ -1247,7 +1245,7 @@ namespace VirgoUI.Client.Models.PMs
                 var folderItem = item as TreeViewFolderItem;
                 if (folderItem != null)
                 {
-                    folderName = folderItem.FolderName;
+                    folderName = folderItem.Tag as string;
                 }
             }
             PerformCreateRecipe(folderName);
@@ -1277,7 +1275,7 @@ namespace VirgoUI.Client.Models.PMs
                 var fileItem = node as TreeViewFolderItem;
                 if (fileItem != null)
                 {
-                    PerformRenameFolder(fileItem.FolderName);
+                    PerformRenameFolder(fileItem.Tag as string);
                 }
             }
          }
@@ -1306,7 +1304,7 @@ namespace VirgoUI.Client.Models.PMs
                 var fileItem = node as TreeViewFolderItem;
                 if (fileItem != null)
                 {
-                    PerformDeleteFolder(fileItem.FolderName);
+                    PerformDeleteFolder(fileItem.Tag as string);
                 }
             }
         }

@@ -105,9 +105,9 @@ namespace VirgoUI.Client.Models.PMs
                     {
                         TorrozoTableRecipeFormatCatalogGroup recipe = new TorrozoTableRecipeFormatCatalogGroup();
 
-                        if (rcpXmlNode.BaseURI.ToLower() != "mos")
+                        if (rcpXmlNode.Attributes["StepName"].Value.ToLower() != "mos")
                         {
-                            recipe.DisplayName = rcpXmlNode.BaseURI;
+                            recipe.DisplayName = rcpXmlNode.Attributes["StepName"].Value;
                             bool result = false;
                             bool.TryParse(rcpXmlNode.Attributes["Permission"].Value, out result);
                             recipe.HasPermission = result;
@@ -241,7 +241,7 @@ namespace VirgoUI.Client.Models.PMs
         {
             if (_recipeSplit)
             {
-                return _recipeManager.MoveRecipeFile(_chamberId + "\\" + rcpType, folderName, tragetFolderName);
+                return _recipeManager.MoveRecipeFile(_chamberId, rcpType + "\\" + folderName, (rcpType + "\\" + tragetFolderName).TrimEnd('\\'));
             }
             else return _recipeManager.MoveRecipeFile(_chamberId, folderName, tragetFolderName);
         }

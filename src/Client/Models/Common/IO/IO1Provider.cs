@@ -28,7 +28,7 @@ namespace VirgoUI.Client.Models.Common.IO
             }
         }
 
-        private const string Provider = "System.io2";
+        private const string Provider = "System.io1";
 
         public void Create()
         {
@@ -40,7 +40,7 @@ namespace VirgoUI.Client.Models.Common.IO
 
             if (type == "PLC1.DIList")
             {
-                object value = Singleton<QueryDataClient>.Instance.Service.GetData("System.io2.DIList");
+                object value = Singleton<QueryDataClient>.Instance.Service.GetData("System.io1.DIList");
                 if (value != null)
                 {
                     List<NotifiableIoItem> ios = (List<NotifiableIoItem>)value;
@@ -58,7 +58,7 @@ namespace VirgoUI.Client.Models.Common.IO
 
             if (type == "PLC1.DOList")
             {
-                object value = Singleton<QueryDataClient>.Instance.Service.GetData("System.io2.DOList");
+                object value = Singleton<QueryDataClient>.Instance.Service.GetData("System.io1.DOList");
                 if (value != null)
                 {
                     List<NotifiableIoItem> ios = (List<NotifiableIoItem>)value;
@@ -76,7 +76,7 @@ namespace VirgoUI.Client.Models.Common.IO
 
             if (type == "PLC1.AIList")
             {
-                object value = Singleton<QueryDataClient>.Instance.Service.GetData("System.io2.AIList");
+                object value = Singleton<QueryDataClient>.Instance.Service.GetData("System.io1.AIList");
                 if (value != null)
                 {
                     List<NotifiableIoItem> ios = (List<NotifiableIoItem>)value;
@@ -94,7 +94,7 @@ namespace VirgoUI.Client.Models.Common.IO
 
             if (type == "PLC1.AOList")
             {
-                object value = Singleton<QueryDataClient>.Instance.Service.GetData("System.io2.AOList");
+                object value = Singleton<QueryDataClient>.Instance.Service.GetData("System.io1.AOList");
                 if (value != null)
                 {
                     List<NotifiableIoItem> ios = (List<NotifiableIoItem>)value;
@@ -119,7 +119,7 @@ namespace VirgoUI.Client.Models.Common.IO
 
             if (type == "PLC1.DIList")
             {
-                object value = Singleton<QueryDataClient>.Instance.Service.GetData("System.io2.DIList");
+                object value = Singleton<QueryDataClient>.Instance.Service.GetData("System.io1.DIList");
                 if (value != null)
                 {
                     List<NotifiableIoItem> ios = (List<NotifiableIoItem>)value;
@@ -143,7 +143,7 @@ namespace VirgoUI.Client.Models.Common.IO
 
             if (type == "PLC1.DOList")
             {
-                object value = Singleton<QueryDataClient>.Instance.Service.GetData("System.io2.DOList");
+                object value = Singleton<QueryDataClient>.Instance.Service.GetData("System.io1.DOList");
                 if (value != null)
                 {
                     List<NotifiableIoItem> ios = (List<NotifiableIoItem>)value;
@@ -167,7 +167,7 @@ namespace VirgoUI.Client.Models.Common.IO
 
             if (type == "PLC1.AIList")
             {
-                object value = Singleton<QueryDataClient>.Instance.Service.GetData("System.io2.AIList");
+                object value = Singleton<QueryDataClient>.Instance.Service.GetData("System.io1.AIList");
                 if (value != null)
                 {
                     List<NotifiableIoItem> ios = (List<NotifiableIoItem>)value;
@@ -198,7 +198,7 @@ namespace VirgoUI.Client.Models.Common.IO
 
             if (type == "PLC1.AOList")
             {
-                object value = Singleton<QueryDataClient>.Instance.Service.GetData("System.io2.AOList");
+                object value = Singleton<QueryDataClient>.Instance.Service.GetData("System.io1.AOList");
                 if (value != null)
                 {
                     List<NotifiableIoItem> ios = (List<NotifiableIoItem>)value;

@@ -92,6 +92,7 @@ namespace VirgoUI.Client.Models.History.ProcessHistory
             set
             {
                 _ValueRange = value;
+                NotifyOfPropertyChange("ValueRange");
             }
         }
 
@@ -153,6 +154,8 @@ namespace VirgoUI.Client.Models.History.ProcessHistory
                     if (Convert.ToDateTime(recipe.EndTime) > maxTime)
                         maxTime = Convert.ToDateTime(recipe.EndTime);
                 }
+                else if (Convert.ToDateTime(recipe.StartTime).AddMinutes(10) > maxTime)
+                    maxTime = Convert.ToDateTime(recipe.StartTime).AddMinutes(10);
                 QueryData(recipe, selectDataDlg.SelectedParameters, ref min, ref max);
             }
 
@@ -252,7 +255,7 @@ namespace VirgoUI.Client.Models.History.ProcessHistory
                                     }
                                     else
                                     {
-                                        value = float.Parse(dr[j].ToString());
+                                        value = double.Parse(dr[j].ToString());
                                     }
                                
                                     returnDatas[dataID].Add(Tuple.Create(tick, value));
@@ -353,7 +356,7 @@ namespace VirgoUI.Client.Models.History.ProcessHistory
             }
             else
             {
-                RecipeItem item = SelectedRecipes.FirstOrDefault(t => t.Recipe == recipe.Recipe);
+                RecipeItem item = SelectedRecipes.FirstOrDefault(t => t.Guid == recipe.Guid);
                 if (item != null)
                     SelectedRecipes.Remove(item);
             }
@@ -511,7 +514,8 @@ namespace VirgoUI.Client.Models.History.ProcessHistory
                             mergTime[item.Item1][i] = item.Item2;
                         }
 
-                        ds.Tables[0].Columns.Add((SelectedData[i] as ChartDataLine).DataName);
+                        var dataName = (SelectedData[i] as ChartDataLine).DataName;
+                        ds.Tables[0].Columns.Add(ds.Tables[0].Columns.Contains(dataName) ? $"{dataName} ({i + 1})" : dataName);
                         ds.Tables[0].Columns[i+1].DataType = typeof(double);
                     }
 

@@ -39,8 +39,6 @@ namespace VirgoUI.Client.Models.Operate.Alarm
         #region update realttime data
         public void UpdateAlarmEvent(List<EventItem> evItems)
         {
-            // An empty event list returns at once and leaves AlarmEvents as it was.
-            if (evItems.Count <= 0) return;
             var tmp = from ev in evItems orderby ev.OccuringTime descending select ev;
             List<AlarmItem> alarmEvents = new List<AlarmItem>();
             foreach (EventItem ev in tmp)
@@ -97,7 +95,7 @@ namespace VirgoUI.Client.Models.Operate.Alarm
                 if (!isEquals)
                     AlarmEvents = alarmEvents;
             }
-            // This is raised on every non-empty update, even when the list instance was kept.
+            // This is raised on every update, even when the list instance was kept.
             NotifyOfPropertyChange("AlarmEvents");
         }
     }

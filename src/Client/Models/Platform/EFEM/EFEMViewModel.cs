@@ -122,6 +122,7 @@ namespace VirgoUI.Client.Models.Platform.EFEM
             {
                 _ExtendSelectedModule = value;
                 ExtendSlots = GetExtendPos();
+                ExtendSelectedSlot = ExtendSlots[0];
                 NotifyOfPropertyChange(() => ExtendSelectedModule);
             }
         }

@@ -379,6 +379,7 @@ namespace VirgoUI.Client.Models.Recipe.Clean
             CleanDataPM.CompleteJobRecipe = (string)data[SystemName + ".JobClean.CompleteJobCleanRecipe"];
             CleanDataPM.CompleteJobIsEnable = (bool)data[SystemName + ".JobClean.EnableCompleteJobClean"];
             CleanDataPM.PreJobIdleTimeSetPoint = (int)data[SystemName + ".JobClean.IdleCleanTime"];
+            CleanDataPM.InvokePropertyChanged();
         }
 
         protected override void OnDeactivate(bool close)
