@@ -65,7 +65,7 @@ namespace VirgoUI.Tests
         private class Chamber
         {
             [Torrozo.Core.Util.Subscription("Pressure")]
-            public double Pressure;
+            public double Pressure = double.NaN;
         }
 
         private class ChamberWindow : VirgoUI.Client.TimeredMainViewModel
