@@ -260,13 +260,13 @@ namespace VirgoUI.Client
                 if (!_subscribedKeys.Contains(val)) _subscribedKeys.Add(val);
             });
 
-            var methodQuery = from method in target.GetType().GetFields()
-                                where _hasSubscriptionAttribute(method)
-                                select method;
+            var fieldQuery = from field in target.GetType().GetFields()
+                             where _hasSubscriptionAttribute(field)
+                             select field;
 
-            Parallel.ForEach(methodQuery, method =>
+            Parallel.ForEach(fieldQuery, field =>
             {
-                var attribute = method.GetCustomAttributes(false).First(_isSubscriptionAttribute) as SubscriptionAttribute;
+                var attribute = field.GetCustomAttributes(false).First(_isSubscriptionAttribute) as SubscriptionAttribute;
                 var val = attribute.ModuleKey;
                 if (!_subscribedKeys.Contains(val)) _subscribedKeys.Add(val);
             });
@@ -280,7 +280,6 @@ namespace VirgoUI.Client
 
             Parallel.ForEach(propertyQuery, property =>
             {
-                var p = (PropertyInfo)property;
                 var attribute = property.GetCustomAttributes(false).First(_isSubscriptionAttribute) as SubscriptionAttribute;
                 var val = attribute.ModuleKey;
                 val = module == null ? val : $"{module}.{val}";
@@ -288,14 +287,14 @@ namespace VirgoUI.Client
                 {
                     try
                     {
-                        var newVal = Convert.ChangeType(data[val], p.PropertyType);
-                        var originVal = Convert.ChangeType(p.GetValue(target, null), p.PropertyType);
+                        var newVal = Convert.ChangeType(data[val], property.PropertyType);
+                        var originVal = Convert.ChangeType(property.GetValue(target, null), property.PropertyType);
                         if (originVal != newVal)
                         {
-                            if (p.Name == "PumpLimitSetPoint")
-                                p.SetValue(target, newVal, null);
+                            if (property.Name == "PumpLimitSetPoint")
+                                property.SetValue(target, newVal, null);
                             else
-                                p.SetValue(target, newVal, null);
+                                property.SetValue(target, newVal, null);
                         }
                     }
                     catch (Exception ex)
@@ -305,22 +304,21 @@ namespace VirgoUI.Client
                 }
             });
 
-            var fieldQuery = from method in target.GetType().GetFields()
-                             where _hasSubscriptionAttribute(method)
-                             select method;
+            var fieldQuery = from field in target.GetType().GetFields()
+                             where _hasSubscriptionAttribute(field)
+                             select field;
 
-            Parallel.ForEach(fieldQuery, property =>
+            Parallel.ForEach(fieldQuery, field =>
             {
-                var p = (FieldInfo)property;
-                var attribute = property.GetCustomAttributes(false).First(_isSubscriptionAttribute) as SubscriptionAttribute;
+                var attribute = field.GetCustomAttributes(false).First(_isSubscriptionAttribute) as SubscriptionAttribute;
                 var val = attribute.ModuleKey;
                 val = module == null ? val : $"{module}.{val}";
                 if (_subscribedKeys.Contains(val) && data.ContainsKey(val))
                 {
                     try
                     {
-                        var newVal = Convert.ChangeType(data[val], p.FieldType);
-                        p.SetValue(target, newVal);
+                        var newVal = Convert.ChangeType(data[val], field.FieldType);
+                        field.SetValue(target, newVal);
                     }
                     catch (Exception ex)
                     {
