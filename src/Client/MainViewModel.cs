@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
-using Action = System.Action;
 using Torrozo.Core.Account;
 using Torrozo.Core.Common.DeviceData;
 using Torrozo.Core.RT.Event;
@@ -397,7 +396,7 @@ namespace VirgoUI.Client
                 _lotCompleteDialog.IsDisplayed = true;
                 Task.Run(() =>
                 {
-                    Application.Current.Dispatcher.Invoke((Action)delegate
+                    Application.Current.Dispatcher.Invoke(delegate
                     {
                         WindowManager wm = new WindowManager();
                         wm.ShowDialog(_lotCompleteDialog);
@@ -412,7 +411,7 @@ namespace VirgoUI.Client
             if (obj.Type != EventType.Log)
                 return;
 
-            Application.Current.Dispatcher.Invoke((Action)delegate
+            Application.Current.Dispatcher.Invoke(delegate
             {
                 while (EventLogList.Count > 100) //only reserved 100 logs
                 {
@@ -515,10 +514,10 @@ namespace VirgoUI.Client
         public void OnLogoutCommand()
         {
             WindowManager wm = new WindowManager();
-            var logff = new LogoffViewModel();
-            wm.ShowDialog(logff);
-            BaseApp.Instance.UserMode = logff.DialogResult;
-            switch (logff.DialogResult)
+            var logoff = new LogoffViewModel();
+            wm.ShowDialog(logoff);
+            BaseApp.Instance.UserMode = logoff.DialogResult;
+            switch (logoff.DialogResult)
             {
                 case UserMode.Logoff:
                     {
@@ -889,7 +888,7 @@ namespace VirgoUI.Client
             timer.Start();
         }
 
-        public void Each_Tick(object o, EventArgs sender)
+        public void Each_Tick(object sender, EventArgs e)
         {
             this.NowDateTime = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
             NotifyOfPropertyChange("NowDateTime");
