@@ -25,15 +25,13 @@ namespace Virgo_D.UI.Config
                     _domLocal.Load(fileName);
                 }
 
-                var defaultFileName = "";
-                var defaultBFileName = "";
-                defaultBFileName = PathManager.GetCfgDir() + @"\SystemConfigB.default.xml";
+                var defaultBFileName = PathManager.GetCfgDir() + @"\SystemConfigB.default.xml";
                 if (!(bool)Singleton<QueryDataClient>.Instance.Service.GetConfig("System.PMBIsInstalled"))
                 {
                     defaultBFileName = PathManager.GetCfgDir() + @"\SystemConfigB_1PM.default.xml";
                 }
 
-                defaultFileName = PathManager.GetCfgDir() + @"\SystemConfigA.default.xml";
+                var defaultFileName = PathManager.GetCfgDir() + @"\SystemConfigA.default.xml";
                 if (!(bool)Singleton<QueryDataClient>.Instance.Service.GetConfig("System.PMBIsInstalled"))
                 {
                     defaultFileName = PathManager.GetCfgDir() + @"\SystemConfigA_1PM.default.xml";
