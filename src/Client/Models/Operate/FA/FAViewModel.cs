@@ -2,7 +2,7 @@
  * Drives the factory-host link screen. Subscribed system values for communication, control and
  * spooling are parsed into enums, and the IsEnable* properties turn those states into which
  * buttons can be used. Each Fa* action sends one named FA command through the shared InvokeClient
- * service. It sends only when the permission read for the FA menu at construction equals 3;
+ * service. It sends only when the permission read for the FA menu at construction is read-write;
  * otherwise the call does nothing.
  */
 using System;
@@ -147,55 +147,55 @@ namespace VirgoUI.Client.Models.Operate.FA
 
         public void FaEnable()
         {
-            // Without permission value 3 the command is dropped silently. Every Fa* method repeats
+            // Without read-write permission the command is dropped silently. Every Fa* method repeats
             // this check before calling DoOperation.
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
             Singleton<InvokeClient>.Instance.Service.DoOperation("System.FACommand", "FAEnable");
         }
 
         public void FaDisable()
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
             Singleton<InvokeClient>.Instance.Service.DoOperation("System.FACommand", "FADisable");
         }
 
         public void FaOnline()
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
             Singleton<InvokeClient>.Instance.Service.DoOperation("System.FACommand", "FAOnline");
         }
         public void FaOffline()
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
             Singleton<InvokeClient>.Instance.Service.DoOperation("System.FACommand", "FAOffline");
         }
 
         public void FaLocal()
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
             Singleton<InvokeClient>.Instance.Service.DoOperation("System.FACommand", "FALocal");
         }
         public void FaRemote()
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
             Singleton<InvokeClient>.Instance.Service.DoOperation("System.FACommand", "FARemote");
         }
 
         public void FaEnableSpooling()
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
             Singleton<InvokeClient>.Instance.Service.DoOperation("System.FACommand", "FAEnableSpooling");
         }
         public void FaDisableSpooling()
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
             Singleton<InvokeClient>.Instance.Service.DoOperation("System.FACommand", "FADisableSpooling");
         }

@@ -128,8 +128,7 @@ namespace VirgoUI.Client.Models.Platform.EFEM
         }
         private List<string> GetExtendPos()
         {
-            List<string> pos = new List<string>() { "GoIntoGet", "GoBackGet", "GoIntoPut", "GoBackPut" };
-            return pos;
+            return new List<string>() { "GoIntoGet", "GoBackGet", "GoIntoPut", "GoBackPut" };
         }
         private string _RetractSelectedModule;
         public string RetractSelectedModule
@@ -914,7 +913,7 @@ namespace VirgoUI.Client.Models.Platform.EFEM
 
         public void SetWaferSize(string module, string size)
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
 
             InvokeClient.Instance.Service.DoOperation("System.SetWaferSize", module, size);
@@ -922,7 +921,7 @@ namespace VirgoUI.Client.Models.Platform.EFEM
 
         public void HomeAligner(string module)
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
 
             InvokeClient.Instance.Service.DoOperation(string.Format("{0}.{1}", module, EfemOperation.Home));
@@ -930,7 +929,7 @@ namespace VirgoUI.Client.Models.Platform.EFEM
 
         public void AlignAligner(string module)
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
 
             var wafersize = Aligner1WaferSize;
@@ -946,7 +945,7 @@ namespace VirgoUI.Client.Models.Platform.EFEM
 
         public void LiftAligner(string module)
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
 
             InvokeClient.Instance.Service.DoOperation(string.Format("{0}.{1}", module, EfemOperation.Lift), true);
@@ -954,7 +953,7 @@ namespace VirgoUI.Client.Models.Platform.EFEM
 
         public void LiftAlignerDown(string module)
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
 
             InvokeClient.Instance.Service.DoOperation(string.Format("{0}.{1}", module, EfemOperation.Lift), false);
@@ -962,7 +961,7 @@ namespace VirgoUI.Client.Models.Platform.EFEM
 
         public void HomeEfem()
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
 
             InvokeClient.Instance.Service.DoOperation($"{ModuleName.EFEM}.{EfemOperation.Home}");
@@ -970,7 +969,7 @@ namespace VirgoUI.Client.Models.Platform.EFEM
 
         public void ResetEfem()
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
 
             InvokeClient.Instance.Service.DoOperation($"{ModuleName.EFEM}.Reset");
@@ -978,7 +977,7 @@ namespace VirgoUI.Client.Models.Platform.EFEM
 
         public void ClearError()
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
 
             InvokeClient.Instance.Service.DoOperation($"{ModuleName.EFEM}.{EfemOperation.ClearError}");
@@ -986,7 +985,7 @@ namespace VirgoUI.Client.Models.Platform.EFEM
 
         public void HomeRobot()
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
 
             InvokeClient.Instance.Service.DoOperation($"{ModuleName.EfemRobot}.{EfemOperation.Home}");
@@ -994,7 +993,7 @@ namespace VirgoUI.Client.Models.Platform.EFEM
 
         public void AbortRobot()
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
 
             InvokeClient.Instance.Service.DoOperation($"{ModuleName.EfemRobot}.{EfemOperation.Abort}");
@@ -1002,7 +1001,7 @@ namespace VirgoUI.Client.Models.Platform.EFEM
 
         public void RobotPick()
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
 
             var wafersize = PickSelectedModule == ModuleName.LP1.ToString() ? LP1WaferSize :
@@ -1016,7 +1015,7 @@ namespace VirgoUI.Client.Models.Platform.EFEM
 
         public void RobotPlace()
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
 
             var wafersize = PlaceSelectedModule == ModuleName.LP1.ToString() ? LP1WaferSize :
@@ -1030,7 +1029,7 @@ namespace VirgoUI.Client.Models.Platform.EFEM
 
         public void RobotExtend()
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
 
             InvokeClient.Instance.Service.DoOperation($"{ModuleName.EfemRobot}.{EfemOperation.Extend}", ExtendSelectedModule, ExtendParam[ExtendSelectedSlot], ExtendSelectedBlade, EfemRobotWaferSize);
@@ -1038,14 +1037,14 @@ namespace VirgoUI.Client.Models.Platform.EFEM
 
         public void RobotRetract()
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
 
             InvokeClient.Instance.Service.DoOperation($"{ModuleName.EfemRobot}.{EfemOperation.Retract}", RetractSelectedModule, RetractSlots[RetractSelectedSlot]);
         }
         public void RobotMap()
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
 
             InvokeClient.Instance.Service.DoOperation($"{MapSelectedModule}.{EfemOperation.Mapping}");
@@ -1053,7 +1052,7 @@ namespace VirgoUI.Client.Models.Platform.EFEM
 
         public void RobotGrip()
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
 
             InvokeClient.Instance.Service.DoOperation($"{ModuleName.EfemRobot}.{EfemOperation.Grip}", "ON", GripSelectedBlade);
@@ -1061,7 +1060,7 @@ namespace VirgoUI.Client.Models.Platform.EFEM
 
         public void RobotUngrip()
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
 
             InvokeClient.Instance.Service.DoOperation($"{ModuleName.EfemRobot}.{EfemOperation.Grip}", "OFF", UngripSelectedBlade);
@@ -1069,7 +1068,7 @@ namespace VirgoUI.Client.Models.Platform.EFEM
 
         public void MapLP(string moduleID)
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
 
             LoadPortProvider.Instance.MapLP(moduleID);
@@ -1077,7 +1076,7 @@ namespace VirgoUI.Client.Models.Platform.EFEM
 
         public void LoadLP(string moduleID)
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
 
             LoadPortProvider.Instance.LoadLP(moduleID);
@@ -1085,7 +1084,7 @@ namespace VirgoUI.Client.Models.Platform.EFEM
 
         public void UnloadLP(string moduleID)
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
 
             LoadPortProvider.Instance.UnloadLP(moduleID);
@@ -1093,7 +1092,7 @@ namespace VirgoUI.Client.Models.Platform.EFEM
 
         public void HomeLP(string moduleID)
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
 
             LoadPortProvider.Instance.Home(moduleID);
@@ -1101,7 +1100,7 @@ namespace VirgoUI.Client.Models.Platform.EFEM
 
         public void ResetLP(string moduleID)
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
 
             LoadPortProvider.Instance.Reset(moduleID);
@@ -1109,7 +1108,7 @@ namespace VirgoUI.Client.Models.Platform.EFEM
 
         public void LockLP(string moduleID)
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
 
             LoadPortProvider.Instance.Clamp(moduleID);
@@ -1117,7 +1116,7 @@ namespace VirgoUI.Client.Models.Platform.EFEM
 
         public void UnlockLP(string moduleID)
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
 
             LoadPortProvider.Instance.Unclamp(moduleID);
@@ -1125,7 +1124,7 @@ namespace VirgoUI.Client.Models.Platform.EFEM
 
         public void ReadCarrierIdLP(string moduleID)
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
 
             LoadPortProvider.Instance.ReadCarrierID(moduleID);
