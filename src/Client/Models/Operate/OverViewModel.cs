@@ -750,7 +750,7 @@ namespace VirgoUI.Client.Models.Operate
             _efemtype = (int)QueryDataClient.Instance.Service.GetConfig("EFEM.EfemType");
             PMALabel = (string)QueryDataClient.Instance.Service.GetConfig("PMA.ChamberLabel");
             PMBLabel = (string)QueryDataClient.Instance.Service.GetConfig("PMB.ChamberLabel");
-            _efemType = (EfemType)((int)QueryDataClient.Instance.Service.GetConfig("EFEM.EfemType") == 1 ? EfemType.JetEfem : EfemType.FutureEfem);
+            _efemType = (int)QueryDataClient.Instance.Service.GetConfig("EFEM.EfemType") == 1 ? EfemType.JetEfem : EfemType.FutureEfem;
             _openCST = (bool)QueryDataClient.Instance.Service.GetConfig("EFEM.IsOpenCST");
             _enableThickness = (bool)QueryDataClient.Instance.Service.GetConfig("System.WaferThickness.EnableThickness");
         }
@@ -999,7 +999,7 @@ namespace VirgoUI.Client.Models.Operate
             return true;
         }
 
-        private void AssociateSequence(WaferAssociationInfo info, bool flag, int slot = -1)
+        private void AssociateSequence(WaferAssociationInfo info, bool assign, int slot = -1)
         {
             var wafers = info.ModuleData.WaferManager.Wafers;
             if (slot >= 0)
@@ -1007,7 +1007,7 @@ namespace VirgoUI.Client.Models.Operate
                 var index = wafers.Count - slot - 1;
                 if (index < wafers.Count)
                 {
-                    if (flag && HasWaferOnSlot(wafers, index))
+                    if (assign && HasWaferOnSlot(wafers, index))
                         wafers[index].SequenceName = info.SequenceName;
                     else
                         wafers[index].SequenceName = string.Empty;
@@ -1020,7 +1020,7 @@ namespace VirgoUI.Client.Models.Operate
                     var index = wafers.Count - i - 1;
                     if (index < wafers.Count)
                     {
-                        if (flag && HasWaferOnSlot(wafers, index))
+                        if (assign && HasWaferOnSlot(wafers, index))
                             wafers[index].SequenceName = info.SequenceName;
                         else
                             wafers[index].SequenceName = string.Empty;
