@@ -16,14 +16,14 @@ namespace VirgoUI.Controls.Parts
 {
     public partial class LoadPort : UserControl
     {
-        public static readonly DependencyProperty LabelProperty = DependencyProperty.Register("Label", typeof(string), typeof(LoadPort), new PropertyMetadata((PropertyChangedCallback)null));
+        public static readonly DependencyProperty LabelProperty = DependencyProperty.Register("Label", typeof(string), typeof(LoadPort), new PropertyMetadata(null));
         public string Label
         {
             get { return (string)GetValue(LabelProperty); }
             set { SetValue(LabelProperty, value); }
         }
 
-        public static readonly DependencyProperty CommandProperty = DependencyProperty.Register("Command", typeof(ICommand), typeof(LoadPort), new PropertyMetadata((PropertyChangedCallback)null));
+        public static readonly DependencyProperty CommandProperty = DependencyProperty.Register("Command", typeof(ICommand), typeof(LoadPort), new PropertyMetadata(null));
         public ICommand Command
         {
             get { return (ICommand)GetValue(CommandProperty); }
@@ -55,11 +55,11 @@ namespace VirgoUI.Controls.Parts
             set { SetValue(StationProperty, value); }
         }
 
-        public static readonly DependencyProperty RotateAngelProperty = DependencyProperty.Register("RotateAngel", typeof(int), typeof(LoadPort), new PropertyMetadata(0));
-        public int RotateAngel
+        public static readonly DependencyProperty RotateAngleProperty = DependencyProperty.Register("RotateAngle", typeof(int), typeof(LoadPort), new PropertyMetadata(0));
+        public int RotateAngle
         {
-            get { return (int)GetValue(RotateAngelProperty); }
-            set { SetValue(RotateAngelProperty, value); }
+            get { return (int)GetValue(RotateAngleProperty); }
+            set { SetValue(RotateAngleProperty, value); }
         }
 
         public LoadPort()

@@ -19,7 +19,7 @@ namespace VirgoUI.Controls.Parts
             InitializeComponent();
         }
 
-        public static readonly DependencyProperty WaferDataProperty = DependencyProperty.Register("WaferData", typeof(WaferInfo), typeof(Loadlock), new PropertyMetadata((PropertyChangedCallback)null));
+        public static readonly DependencyProperty WaferDataProperty = DependencyProperty.Register("WaferData", typeof(WaferInfo), typeof(Loadlock), new PropertyMetadata(null));
         public WaferInfo WaferData
         {
             get { return (WaferInfo)GetValue(WaferDataProperty); }
@@ -40,7 +40,7 @@ namespace VirgoUI.Controls.Parts
             set { SetValue(VTMDoorStateProperty, value); }
         }
 
-        public static readonly DependencyProperty CommandProperty = DependencyProperty.Register("Command", typeof(ICommand), typeof(Loadlock), new PropertyMetadata((PropertyChangedCallback)null));
+        public static readonly DependencyProperty CommandProperty = DependencyProperty.Register("Command", typeof(ICommand), typeof(Loadlock), new PropertyMetadata(null));
         public ICommand Command
         {
             get { return (ICommand)GetValue(CommandProperty); }

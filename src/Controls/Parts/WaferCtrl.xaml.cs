@@ -15,7 +15,7 @@ namespace VirgoUI.Controls.Parts
             InitializeComponent();
         }
 
-        public static readonly DependencyProperty WaferDataProperty = DependencyProperty.Register("WaferData", typeof(WaferInfo), typeof(WaferCtrl), new PropertyMetadata((PropertyChangedCallback)null));
+        public static readonly DependencyProperty WaferDataProperty = DependencyProperty.Register("WaferData", typeof(WaferInfo), typeof(WaferCtrl), new PropertyMetadata(null));
         public WaferInfo WaferData
         {
             get { return (WaferInfo)GetValue(WaferDataProperty); }

@@ -20,7 +20,6 @@ namespace VirgoUI.Client.Controls.Parts
     using System.Windows.Input;
     using System.Windows.Media;
     using Bolt.Toolkit.Wpf.Data;
-    using print = System.Console;
     using VirgoUI.Controls.Common;
 
 
@@ -448,7 +447,7 @@ namespace VirgoUI.Client.Controls.Parts
         private void LogMsg(string msg)
         {
             var name = "Robot";
-            print.WriteLine("{0} {1}", name, msg);
+            Console.WriteLine("{0} {1}", name, msg);
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace VirgoUI.Client.Models.Controls
     {
         private const int AnimationTimeout = 3000;
         public static readonly DependencyProperty RotateAngleProperty = DependencyProperty.Register(
-            "RotateAngel", typeof(int), typeof(AtmRobot), new PropertyMetadata(0));
+            "RotateAngle", typeof(int), typeof(AtmRobot), new PropertyMetadata(0));
 
         public static readonly DependencyProperty TranslateXProperty = DependencyProperty.Register(
             "TranslateX", typeof(int), typeof(AtmRobot), new PropertyMetadata(0));
