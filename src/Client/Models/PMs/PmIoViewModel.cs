@@ -101,14 +101,14 @@ namespace VirgoUI.Client.Models.PMs
 
         public void SetAO(AOItem32 aoItem)
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
             Singleton<InvokeClient>.Instance.Service.DoOperation("System.SetAoValue32", aoItem.Name, aoItem.NewValue);
         }
 
         public void SetDO(IOItem<bool> doItem)
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
             Singleton<InvokeClient>.Instance.Service.DoOperation("System.SetDoValue", doItem.Name, !doItem.Value);
         }

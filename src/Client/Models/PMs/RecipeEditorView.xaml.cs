@@ -155,7 +155,7 @@ namespace VirgoUI.Client.Models.PMs
             this.UpdateCleanRecipeFileList();
 
             this.Name = "recipeEditor";
-            _permission = MenuPermission == 3 ? ViewPermission.ReadWrite : ViewPermission.ReadOnly;
+            _permission = MenuPermission == (int)MenuPermissionEnum.MP_READ_WRITE ? ViewPermission.ReadWrite : ViewPermission.ReadOnly;
             switch (_permission)
             {
                 case ViewPermission.ReadOnly:
@@ -442,7 +442,7 @@ namespace VirgoUI.Client.Models.PMs
         /// <param name="e">Arguments value</param>
         private void buttonCodeReload_Click(object sender, RoutedEventArgs e)
         {
-            if (MenuPermission != 3) return;
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE) return;
             if (MessageBox.Show(Application.Current.Resources["GlobalLableMsgRecipeReloadInfo"].ToString(),
                         Application.Current.Resources["GlobalLableTitleRecipeEditor"].ToString(), MessageBoxButton.YesNoCancel) == MessageBoxResult.Yes)
             {
@@ -464,13 +464,13 @@ namespace VirgoUI.Client.Models.PMs
 
         private void SaveToSingle_Click(object sender, RoutedEventArgs e)
         {
-            if (MenuPermission != 3) return;
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE) return;
             SaveRecipe("Single");
         }
 
         private void SaveToDouble_Click(object sender, RoutedEventArgs e)
         {
-            if (MenuPermission != 3) return;
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE) return;
             SaveRecipe("Double");
         }
 
@@ -1222,7 +1222,7 @@ namespace VirgoUI.Client.Models.PMs
 
         private void ButtonNew(object sender, RoutedEventArgs e)
         {
-            if (MenuPermission != 3) return;
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE) return;
             var currentTreeView = treeViewRcpList;
             if (Rcptype.SelectedItem.ToString() == "System.Windows.Controls.TabItem Header:Process Content:")
             {
@@ -1253,7 +1253,7 @@ namespace VirgoUI.Client.Models.PMs
 
         private void ButtonRename(object sender, RoutedEventArgs e)
         {
-            if (MenuPermission != 3) return;
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE) return;
             var currentTreeView = treeViewRcpList;
             if (Rcptype.SelectedItem.ToString() == "System.Windows.Controls.TabItem Header:Process Content:")
             {
@@ -1282,7 +1282,7 @@ namespace VirgoUI.Client.Models.PMs
 
         private void ButtonDelete(object sender, RoutedEventArgs e)
         {
-            if (MenuPermission != 3) return;
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE) return;
             var currentTreeView = treeViewRcpList;
             if (Rcptype.SelectedItem.ToString() == "System.Windows.Controls.TabItem Header:Process Content:")
             {

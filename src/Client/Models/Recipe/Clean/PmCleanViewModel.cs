@@ -27,15 +27,15 @@ namespace VirgoUI.Client.Models.Recipe.Clean
     public class PMCleanViewModel : ModuleUiViewModelBase, ISupportMultipleSystem
     {
         /// <summary>
-        /// Filled from BaseApp on every data update. The edits guarded by it need the value 3, and
+        /// Filled from BaseApp on every data update. The edits guarded by it need read-write, and
         /// it is 0 before the first update, so those methods do nothing until then.
         /// </summary>
         private int MenuPermission;
         /// <summary>
-        /// Depends on the base class Permission, not on MenuPermission; a value of 2 makes the
+        /// Depends on the base class Permission, not on MenuPermission; read permission makes the
         /// screen read-only.
         /// </summary>
-        public bool IsReadOnly => Permission == 2;
+        public bool IsReadOnly => Permission == (int)MenuPermissionEnum.MP_READ;
         public bool IsEnableEdit => !IsReadOnly;
         /// <summary>
         /// Next-run countdowns tagged with subscription keys; InvokeAfterUpdateProperty copies them
@@ -172,7 +172,7 @@ namespace VirgoUI.Client.Models.Recipe.Clean
         {
             // Returns silently at any other permission level, and does so before validation, so
             // such users see no warning.
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
             int result;
             if (string.IsNullOrEmpty(value) || !int.TryParse(value, out result))
@@ -196,7 +196,7 @@ namespace VirgoUI.Client.Models.Recipe.Clean
         /// </summary>
         public void PreJobSetIdleTime(string module, string value)
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
             int result;
             if (string.IsNullOrEmpty(value) || !int.TryParse(value, out result))
@@ -215,19 +215,19 @@ namespace VirgoUI.Client.Models.Recipe.Clean
 
         public void IdleCleanResetTime(string module)
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
             // A null or empty SystemName is sent as an empty string.
             Singleton<InvokeClient>.Instance.Service.DoOperation("System.ResetIdleCleanTime", string.IsNullOrEmpty(this.SystemName) ? "" : this.SystemName);
         }
 
         /// <summary>
-        /// Needs MenuPermission 3. Opens a modal recipe picker and, on confirmation, stores the
+        /// Needs read-write MenuPermission. Opens a modal recipe picker and, on confirmation, stores the
         /// chosen recipe both locally and in config.
         /// </summary>
         public void IdleCleanSelectRecipe(string module)
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
             var dialog = new RecipeSequenceSelectDialogViewModel();
             dialog.DisplayName = "Select Recipe";
@@ -293,7 +293,7 @@ namespace VirgoUI.Client.Models.Recipe.Clean
         /// </summary>
         public void PreJobSelectRecipe(string module)
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
             var dialog = new RecipeSequenceSelectDialogViewModel();
             dialog.DisplayName = "Select Recipe";
@@ -322,7 +322,7 @@ namespace VirgoUI.Client.Models.Recipe.Clean
         /// </summary>
         public void CompleteJobSelectRecipe(string module)
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
                 return;
             var dialog = new RecipeSequenceSelectDialogViewModel();
             dialog.DisplayName = "Select Recipe";
