@@ -546,14 +546,14 @@ namespace VirgoUI.Client.Models.PMs
             IsSaveEnable = true;
             RenderableSeries = new ObservableCollection<IRenderableSeries>();
             NotifyOfPropertyChange("RenderableSeries");
-            var item = new ChartDataLine(CurrentSelection.DisplayName + " ForwardPowerMeter/SetPoint", CurrentSelection.DisplayName + " ForwardPowerMeter/SetPoint", Color.FromRgb(System.Drawing.Color.Red.R, System.Drawing.Color.Red.G, System.Drawing.Color.Red.B));
-            var item1 = new ChartDataLine(CurrentSelection.DisplayName + " SetPoint/SetPoint", CurrentSelection.DisplayName + " SetPoint/SetPoint", Color.FromRgb(System.Drawing.Color.Blue.R, System.Drawing.Color.Blue.G, System.Drawing.Color.Blue.B));
+            var meterLine = new ChartDataLine(CurrentSelection.DisplayName + " ForwardPowerMeter/SetPoint", CurrentSelection.DisplayName + " ForwardPowerMeter/SetPoint", Color.FromRgb(System.Drawing.Color.Red.R, System.Drawing.Color.Red.G, System.Drawing.Color.Red.B));
+            var setPointLine = new ChartDataLine(CurrentSelection.DisplayName + " SetPoint/SetPoint", CurrentSelection.DisplayName + " SetPoint/SetPoint", Color.FromRgb(System.Drawing.Color.Blue.R, System.Drawing.Color.Blue.G, System.Drawing.Color.Blue.B));
             for (int i = 0; i < TableData.Count; i++)
             {
                 if (TableData[i].IsSelected)
                 {
-                    item.Append(TableData[i].SetPoint, TableData[i].ForwardPowerMeter);
-                    item1.Append(TableData[i].SetPoint, TableData[i].SetPoint);
+                    meterLine.Append(TableData[i].SetPoint, TableData[i].ForwardPowerMeter);
+                    setPointLine.Append(TableData[i].SetPoint, TableData[i].SetPoint);
                 }
 
                 IsSelectedAllEnable = true;
@@ -562,8 +562,8 @@ namespace VirgoUI.Client.Models.PMs
                 TableData[i].InvokePropertyChanged("SetPointEnable");
                 TableData[i].InvokePropertyChanged("IsSelectedEnable");
             }
-            RenderableSeries.Add(item);
-            RenderableSeries.Add(item1);
+            RenderableSeries.Add(meterLine);
+            RenderableSeries.Add(setPointLine);
 
             if(TableData.Count(x=>x.IsSelected)== 0)
             {

@@ -232,7 +232,7 @@ namespace VirgoUI.Client.Models.PMs
         /// 保存表格配方文件
         /// </summary>
         /// <returns>操作结果(成功或失败)</returns>
-        private bool SaveRecipe(string flag = "Single")
+        private bool SaveRecipe(string saveTo = "Single")
         {
             bool ret = true;
 
@@ -254,11 +254,11 @@ namespace VirgoUI.Client.Models.PMs
                         rcpType = "Clean";
                     }
 
-                    if (flag == "Single")
+                    if (saveTo == "Single")
                         ret = _viewModel.SaveRecipe(_viewModel.CurrentRecipeName,
                             rcpType,
                             tableRecipeGrid.ControlViewModel.GetRecipeContentString());
-                    else if (flag == "Double")
+                    else if (saveTo == "Double")
                         ret = _viewModel.SaveRecipeDouble(_viewModel.CurrentRecipeName,
                             rcpType,
                             tableRecipeGrid.ControlViewModel.GetRecipeContentString());
@@ -1005,9 +1005,9 @@ namespace VirgoUI.Client.Models.PMs
                     // Get parent name and construct new recipe name
                     string newName = index == -1 ? inputDlg.InputText : recipeName.Substring(0, index) + @"\" + inputDlg.InputText;
 
-                    bool flag = _viewModel.RenameRecipe(recipeName, recipe, newName);
+                    bool renamed = _viewModel.RenameRecipe(recipeName, recipe, newName);
 
-                    if (flag)
+                    if (renamed)
                     {
                         UpdateRecipeFileList();
                         UpdateProcessRecipeFileList();
@@ -1130,8 +1130,8 @@ namespace VirgoUI.Client.Models.PMs
                         {
                             XmlNodeList groupNodeList = xmlElement.SelectNodes("Group/Step");
 
-                            string sss = xmlElement.Attributes["DisplayName"].Value;
-                            worksheet.Cells[stepIndex + 1, 0] = new Cell(sss);
+                            string catalogName = xmlElement.Attributes["DisplayName"].Value;
+                            worksheet.Cells[stepIndex + 1, 0] = new Cell(catalogName);
                             stepIndex += groupNodeList.Count;
 
                             var xmlElements = xmlElement.SelectNodes("Group");
@@ -1140,14 +1140,14 @@ namespace VirgoUI.Client.Models.PMs
                             {
                                 XmlNodeList stepNodeList = group.SelectNodes("Step");
                                 
-                                string ssss = group.Attributes["DisplayName"].Value;
-                                worksheet.Cells[capIndex + 1, 1] = new Cell(ssss);
+                                string groupName = group.Attributes["DisplayName"].Value;
+                                worksheet.Cells[capIndex + 1, 1] = new Cell(groupName);
                                 capIndex += stepNodeList.Count;
 
                                 foreach (XmlElement xml in stepNodeList)
                                 {
-                                    string s1 = xml.Attributes["DisplayName"].Value;
-                                    worksheet.Cells[groupIndex + 1, 2] = new Cell(s1);
+                                    string stepName = xml.Attributes["DisplayName"].Value;
+                                    worksheet.Cells[groupIndex + 1, 2] = new Cell(stepName);
                                     controlNames.Add(xml.Attributes["ControlName"].Value);
                                     groupIndex++;
                                 }
@@ -1190,17 +1190,17 @@ namespace VirgoUI.Client.Models.PMs
 
                             for (int j = 0; j < controlNames.Count; j++)
                             {
-                                worksheet.Cells.ColumnWidth[(ushort)(j + 1)] = (ushort)4000;
+                                worksheet.Cells.ColumnWidth[(ushort)(j + 1)] = 4000;
 
-                                string str1 = recipeData[controlNames[j]];
+                                string value = recipeData[controlNames[j]];
                                 double d;
-                                if(double.TryParse(str1, out d))
+                                if(double.TryParse(value, out d))
                                 {
                                     worksheet.Cells[j + 1, i + 3] = new Cell(d);
                                 }
                                 else
                                 {
-                                    worksheet.Cells[j + 1, i + 3] = new Cell(str1);
+                                    worksheet.Cells[j + 1, i + 3] = new Cell(value);
                                 }
                             }
                         }

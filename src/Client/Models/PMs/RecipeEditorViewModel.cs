@@ -99,7 +99,7 @@ namespace VirgoUI.Client.Models.PMs
                     System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
                     xmlDoc.XmlResolver = null;
                     xmlDoc.LoadXml(RecipeTemplate);
-                    Dictionary<string, TorrozoTableRecipeFormatCatalogGroup> stst = new Dictionary<string, TorrozoTableRecipeFormatCatalogGroup>();
+                    Dictionary<string, TorrozoTableRecipeFormatCatalogGroup> permissions = new Dictionary<string, TorrozoTableRecipeFormatCatalogGroup>();
                     System.Xml.XmlNodeList rcpXmlNodes = xmlDoc.SelectNodes("TableRecipeData/Step");
                     foreach (System.Xml.XmlNode rcpXmlNode in rcpXmlNodes)
                     {
@@ -111,10 +111,10 @@ namespace VirgoUI.Client.Models.PMs
                             bool result = false;
                             bool.TryParse(rcpXmlNode.Attributes["Permission"].Value, out result);
                             recipe.HasPermission = result;
-                            stst.Add(recipe.DisplayName, recipe);
+                            permissions.Add(recipe.DisplayName, recipe);
                         }
                     }
-                    return stst;
+                    return permissions;
                 }
                 catch (Exception ex)
                 {

@@ -51,10 +51,10 @@ namespace VirgoUI.Client.Models.Recipe
 
                 // Files are never deduplicated: a name listed twice yields two nodes, and a name
                 // without backslashes lands directly under the root.
-                FileNode file1 = new FileNode() { Name = paths[paths.Length - 1], IsFile = true };//创建最后一层文件节点
-                file1.FullPath = current.FullPath == string.Empty ? paths[paths.Length - 1] : current.FullPath + "\\" + paths[paths.Length - 1];
-                file1.Parent = current;
-                current.Files.Add(file1);
+                FileNode fileNode = new FileNode() { Name = paths[paths.Length - 1], IsFile = true };//创建最后一层文件节点
+                fileNode.FullPath = current.FullPath == string.Empty ? paths[paths.Length - 1] : current.FullPath + "\\" + paths[paths.Length - 1];
+                fileNode.Parent = current;
+                current.Files.Add(fileNode);
             }
             return filetrees;
         }
