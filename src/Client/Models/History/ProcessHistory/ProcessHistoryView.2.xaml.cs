@@ -280,7 +280,7 @@ namespace VirgoUI.Client.Models.History.ProcessHistory
 
         public void SearchRecipe()
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
             {
                 return;
             }
@@ -641,7 +641,7 @@ namespace VirgoUI.Client.Models.History.ProcessHistory
 
         private void SearchRecipe(WaferHistoryWafer waferHistoryRecipe)
         {
-            if (MenuPermission != 3)
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE)
             {
                 return;
             }

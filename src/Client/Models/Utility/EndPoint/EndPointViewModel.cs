@@ -3,8 +3,8 @@
  * fills a fixed list of algorithm names for selection. On every activation it fetches the stored
  * default value string from the configuration service into ConfigItem. Saving turns ConfigItem
  * back into a string and sends it as a set-config operation under the same key, but only when the
- * permission level equals 3. Because load and save share one key, the stored string must be in the
- * form EndPointConfigItem both reads and writes.
+ * permission level is read-write. Because load and save share one key, the stored string must be
+ * in the form EndPointConfigItem both reads and writes.
  */
 using System.Collections.Generic;
 using System.Windows.Input;
@@ -143,7 +143,7 @@ namespace VirgoUI.Client.Models.Utility.EndPoint
         private void SaveConfig(object param)
         {
             // Any other permission value returns silently, with no message and nothing saved.
-            if (MenuPermission != 3) return;
+            if (MenuPermission != (int)MenuPermissionEnum.MP_READ_WRITE) return;
 
             Singleton<InvokeClient>.Instance.Service.DoOperation("System.SetConfig", "System.EndPoint.EndPointDefaultValue", this.ConfigItem.ToValue());
         }
