@@ -120,8 +120,8 @@ namespace VirgoUI.Client.Models.DataLog.WaferHistory
         private void GoToChart(object o)
         {
             WaferHistoryItem whItem = o as WaferHistoryItem;
-            WaferHistoryLot io = o as WaferHistoryLot;
-            if (io != null)
+            WaferHistoryLot lot = o as WaferHistoryLot;
+            if (lot != null)
             {
                 whItem.Type = WaferHistoryItemType.Lot;
                 SelectionChanged(whItem);
@@ -309,7 +309,7 @@ namespace VirgoUI.Client.Models.DataLog.WaferHistory
                 {
                     WaferHistoryRecipe w = new WaferHistoryRecipe();
                     w.ID = dtLotData.Rows[i]["guid"].ToString();
-                    string waferID = dtLotData.Rows[i]["recipe_name"].ToString();
+                    string recipeName = dtLotData.Rows[i]["recipe_name"].ToString();
                     if (!dtLotData.Rows[i]["process_begin_time"].Equals(DBNull.Value))
                         w.StartTime = (DateTime)dtLotData.Rows[i]["process_begin_time"];
                     if (dtLotData.Rows[i].Table.Columns.Contains("process_end_time") && !dtLotData.Rows[i]["process_end_time"].Equals(DBNull.Value))
@@ -317,9 +317,9 @@ namespace VirgoUI.Client.Models.DataLog.WaferHistory
                     if (dtLotData.Rows[i].Table.Columns.Contains("recipe_setting_time") && !dtLotData.Rows[i]["recipe_setting_time"].Equals(DBNull.Value))
                         w.SettingTime = dtLotData.Rows[i]["recipe_setting_time"].ToString();
                     w.ActualTime = w.Duration;
-                    w.Recipe = waferID;
+                    w.Recipe = recipeName;
                     w.Chamber = dtLotData.Rows[i]["process_in"].ToString();
-                    w.Name = waferID;
+                    w.Name = recipeName;
                     w.Type = WaferHistoryItemType.Recipe;
 
                     Recipes.Add(w);

@@ -86,16 +86,16 @@ namespace VirgoUI.Client.Models.History.ProcessHistory
                 sheet1.Cells[0, index++] = new Cell("WaferID");
                 sheet1.Cells[0, index++] = new Cell("Recipe");
                 sheet1.Cells[0, index++] = new Cell("Status");
-                for (int index1 = 0; index1 < dataLis.Count; index1++)
+                for (int runIndex = 0; runIndex < dataLis.Count; runIndex++)
                 {
-                    int index2 = 0;
-                    sheet1.Cells[index1 + 1, index2++] = new Cell(dataLis[index1].StartTime);
-                    sheet1.Cells[index1 + 1, index2++] = new Cell(dataLis[index1].EndTime);
-                    sheet1.Cells[index1 + 1, index2++] = new Cell(dataLis[index1].Chamber);
-                    sheet1.Cells[index1 + 1, index2++] = new Cell(dataLis[index1].Guid);
-                    sheet1.Cells[index1 + 1, index2++] = new Cell(dataLis[index1].RecipeRunGuid);
-                    sheet1.Cells[index1 + 1, index2++] = new Cell(dataLis[index1].Recipe);
-                    sheet1.Cells[index1 + 1, index2++] = new Cell(dataLis[index1].Status);
+                    int columnIndex = 0;
+                    sheet1.Cells[runIndex + 1, columnIndex++] = new Cell(dataLis[runIndex].StartTime);
+                    sheet1.Cells[runIndex + 1, columnIndex++] = new Cell(dataLis[runIndex].EndTime);
+                    sheet1.Cells[runIndex + 1, columnIndex++] = new Cell(dataLis[runIndex].Chamber);
+                    sheet1.Cells[runIndex + 1, columnIndex++] = new Cell(dataLis[runIndex].Guid);
+                    sheet1.Cells[runIndex + 1, columnIndex++] = new Cell(dataLis[runIndex].RecipeRunGuid);
+                    sheet1.Cells[runIndex + 1, columnIndex++] = new Cell(dataLis[runIndex].Recipe);
+                    sheet1.Cells[runIndex + 1, columnIndex++] = new Cell(dataLis[runIndex].Status);
                 }
                 excelFile.Worksheets.Add(sheet1);
                 excelFile.Save(oSave.FileName);

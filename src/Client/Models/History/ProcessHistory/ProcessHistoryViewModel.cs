@@ -379,21 +379,21 @@ namespace VirgoUI.Client.Models.History.ProcessHistory
 
             Application.Current.Dispatcher.Invoke(new Action(() =>
             {
-                string moudle = "A";
+                string module = "A";
                 if (dataLog.Chamber == "PMA")
                 {
                     var bias = Singleton<QueryDataClient>.Instance.Service.GetConfig("PMA.BiasRf.EnableBiasRF");
                     if (((bool)bias) == true)
-                        moudle = "B";
+                        module = "B";
                 }
                 else if (dataLog.Chamber == "PMB")
                 {
                     var bias = Singleton<QueryDataClient>.Instance.Service.GetConfig("PMB.BiasRf.EnableBiasRF");
                     if (((bool)bias) == true)
-                        moudle = "B";
+                        module = "B";
                 }
 
-                Dictionary<string, Tuple<string, string, bool>> dataElements = GetDataElements("zh-CN", moudle, dataLog.Chamber);
+                Dictionary<string, Tuple<string, string, bool>> dataElements = GetDataElements("zh-CN", module, dataLog.Chamber);
                 keys = new List<string>(dataElements.Keys);
                 ProcessChartData.UpdateColumns(dataElements);
             }));
