@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Threading;
 using Caliburn.Micro;
+using OpenSEMI.ClientBase;
 using Torrozo.UI.RecipeEditor;
 using VirgoUI.Client.Models.PMs;
 using VirgoUI.Client.Models.Recipe;
@@ -49,7 +50,7 @@ namespace VirgoUI.Tests
         public void CleanSettingsAreReadAndWrittenPerChamber()
         {
             RtFixture.LogIn("0");
-            var page = new PMCleanViewModel { SystemName = "PMB", Permission = 3 };
+            var page = new PMCleanViewModel { SystemName = "PMB", Permission = (int)MenuPermissionEnum.MP_READ_WRITE };
             var announced = new System.Collections.Generic.List<string>();
             page.CleanDataPM.PropertyChanged += (s, e) => { lock (announced) announced.Add(e.PropertyName); };
             ((IActivate)page).Activate();
@@ -70,7 +71,7 @@ namespace VirgoUI.Tests
             Assert.Equal(90, state.Data["PMB.IdleCleanNextRunTime"]);
             Assert.Equal(true, state.Config["PMB.JobClean.IsEnabled"]);
             ((IDeactivate)page).Deactivate(true);
-            Assert.True(new PMCleanViewModel { Permission = 2 }.IsReadOnly);
+            Assert.True(new PMCleanViewModel { Permission = (int)MenuPermissionEnum.MP_READ }.IsReadOnly);
         }
 
         [Fact]
